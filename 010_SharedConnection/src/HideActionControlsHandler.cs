@@ -1,0 +1,7 @@
+namespace Shared.Connection
+{
+    /// <summary>
+    /// Asks the client to hide its action controls.
+    /// </summary>
+    public delegate void HideActionControlsHandler();
+}

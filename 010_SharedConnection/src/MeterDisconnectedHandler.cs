@@ -1,0 +1,7 @@
+namespace Shared.Connection
+{
+    /// <summary>
+    /// Delegate for a Meter Disconnected event.
+    /// </summary>
+    public delegate void MeterDisconnectedHandler();
+}

@@ -1,0 +1,7 @@
+namespace Shared.Connection
+{
+    /// <summary>
+    /// Raised when BillingData fails.
+    /// </summary>
+    public delegate void ReadBillingDataErrorHandler();
+}

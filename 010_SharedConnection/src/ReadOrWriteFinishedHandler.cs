@@ -1,0 +1,14 @@
+namespace Shared.Connection
+{
+    /// <summary>
+    /// ReconnectFailed is separate from Error because the link was lost and could not be restored.
+    /// </summary>
+    public enum ReadOrWriteResult
+    {
+        Ok,
+        Error,
+        ReconnectFailed
+    }
+
+    public delegate void ReadOrWriteFinishedHandler(ReadOrWriteResult result);
+}

@@ -1,0 +1,69 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace Shared.Infra
+{
+	public class UTHash
+	{
+		public static string Md5(string source)
+		{
+            byte[] arr = Md5(Encoding.ASCII.GetBytes(source));
+
+			int sum = 0;
+
+			foreach (byte b in arr)
+			{
+				sum += b;
+			}
+
+			while (sum-- > 0)
+			{
+				arr = Md5(arr);
+			}
+
+			return ByteArrayToProza(arr);
+		}
+
+		private static byte[] Md5(byte[] buffer)
+		{
+			MD5 md5 = new MD5CryptoServiceProvider();
+			return md5.ComputeHash(buffer);
+		}
+
+		private static string ByteArrayToProza(byte[] arrInput)
+		{
+			string[] prozaArr = GetProza();
+
+			StringBuilder sb = new StringBuilder(arrInput.Length);
+			for (int i = 0; i < arrInput.Length; i++)
+			{
+				sb.AppendFormat("{0} ", prozaArr[(int)arrInput[i]]);
+			}
+
+			return sb.ToString();
+		}
+
+		/// <summary>
+		/// doesburg string
+		/// </summary>
+		private static string[] GetProza()
+		{
+            return
+           "Doesburg ontving stadsrechten in 1237, een jaar later dan nabijgelegen Doetinchem. "
+         + "Door de strategische ligging aan de monding van de Oude IJssel en de Gelderse IJssel, is Doesburg lange tijd een belangrijke vestingstad geweest. "
+         + "Tevens had Doesburg een belangrijke economische en bestuurlijke functie. "
+         + "De Martinikerk met een 94 meter hoge toren getuigt nog van de toenmalige voorspoed. "       
+         + "Door allerlei oorzaken, waaronder de verzanding van de IJssel, nam de welvaart in Doesburg na de 15e eeuw af. "
+         + "Doesburg veranderde in een slaperig provinciestadje en zou dat tot na de oorlog blijven. "
+         + "Dit had ook zijn voordelen, de historische binnenstad met zijn vele monumenten bleef goed bewaard. "
+         + "De stad werd daarom in 1974 als beschermd stadsgezicht aangewezen. "
+         + "Omdat Doesburg tot 1923 officieel een vestingstad was, was stadsuitbreiding niet mogelijk. "
+         + "Na de Tweede Wereldoorlog werd de stad snel uitgebreid. In de jaren '50 werd aan de oostelijke zijde van de stad de wijk Molenveld gebouwd. "
+         + "In de jaren zestig volgde de wijk De Ooi. Ten zuiden van de Oude IJssel volgden in de jaren '70 en '80 de wijk Beinum, recent is ten zuiden van Beinum de wijk Campstede gebouwd. "
+         + "Aan het begin van de 21e eeuw is aan de IJsselkade een nieuwe woonwijk verrezen van 44 woningen en 124 appartementen onder architectuur van de italiaanse architect Adolfo Natalini. In 2007 wordt daar begonnen met de bouw van een hotel. "
+         + "Doesburg heeft verscheidene vaderlandse figuren binnen haar muren gekend waaronder zeeheld Jan van Kinsbergen, de familie Verhuell waarnaar de Verhuellweg is vernoemd (en niet Verheulsweg zoals elders in de gegevens over Doesburg staat vermeld)."
+            .Split(new char[] { ' ' }, 256, StringSplitOptions.RemoveEmptyEntries);
+		}
+	}
+}

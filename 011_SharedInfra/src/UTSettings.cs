@@ -1,0 +1,55 @@
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+
+namespace Shared.Infra
+{
+	public class UTSettings
+	{
+        public string MeterModelDbFilePath { get; set; }
+        public string BackgroundColor { get; set; }
+        public int ScreenTransparency { get; set; }
+        public string LabelsColor { get; set; }
+        public string AboutBoxBackgroundImgPath { get; set; }
+        public string BackgroundImgPath { get; set; }
+        public string IconPath { get; set; }
+
+		public void CheckUTSettings()
+		{
+			ScreenTransparency = System.Math.Min(ScreenTransparency, 255);
+			ScreenTransparency = System.Math.Max(ScreenTransparency, 0);
+
+			if (!File.Exists(AboutBoxBackgroundImgPath))
+			{
+				MessageBox.Show(TextUTSettings.WrongAboutBackgroundImgPath);
+				GlobalSettings.UTSettings.AboutBoxBackgroundImgPath = GlobalSettings.DefaultAboutBoxImgFileName;
+			}
+
+			if (!File.Exists(BackgroundImgPath))
+			{
+				MessageBox.Show(TextUTSettings.WrongBackgroundImgPath);
+				GlobalSettings.UTSettings.BackgroundImgPath = GlobalSettings.DefaultBackgroundImgFileName;
+			}
+
+			if (!File.Exists(IconPath))
+			{
+				MessageBox.Show(TextUTSettings.WrongIconPath);
+				GlobalSettings.UTSettings.IconPath = GlobalSettings.DefaultIconFileName;
+			}
+		}
+
+		/// <summary>
+		/// Initializes a new instance of the UTSettings class.
+		/// </summary>
+		public UTSettings()
+		{
+            MeterModelDbFilePath = string.Empty;
+			BackgroundColor = ColorTranslator.ToHtml(GlobalSettings.LightBlue);
+			ScreenTransparency = 88;
+			LabelsColor = ColorTranslator.ToHtml(Color.Black);
+			AboutBoxBackgroundImgPath = GlobalSettings.DefaultAboutBoxImgFileName;
+			BackgroundImgPath = GlobalSettings.DefaultBackgroundImgFileName;
+			IconPath = GlobalSettings.DefaultIconFileName;
+		}
+	}
+}
