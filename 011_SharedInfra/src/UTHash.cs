@@ -50,7 +50,7 @@ namespace Shared.Infra
 		private static string[] GetProza()
 		{
             return
-           "Doesburg ontving stadsrechten in 1237, een jaar later dan nabijgelegen Doetinchem. "
+           ("Doesburg ontving stadsrechten in 1237, een jaar later dan nabijgelegen Doetinchem. "
          + "Door de strategische ligging aan de monding van de Oude IJssel en de Gelderse IJssel, is Doesburg lange tijd een belangrijke vestingstad geweest. "
          + "Tevens had Doesburg een belangrijke economische en bestuurlijke functie. "
          + "De Martinikerk met een 94 meter hoge toren getuigt nog van de toenmalige voorspoed. "       
@@ -62,7 +62,7 @@ namespace Shared.Infra
          + "Na de Tweede Wereldoorlog werd de stad snel uitgebreid. In de jaren '50 werd aan de oostelijke zijde van de stad de wijk Molenveld gebouwd. "
          + "In de jaren zestig volgde de wijk De Ooi. Ten zuiden van de Oude IJssel volgden in de jaren '70 en '80 de wijk Beinum, recent is ten zuiden van Beinum de wijk Campstede gebouwd. "
          + "Aan het begin van de 21e eeuw is aan de IJsselkade een nieuwe woonwijk verrezen van 44 woningen en 124 appartementen onder architectuur van de italiaanse architect Adolfo Natalini. In 2007 wordt daar begonnen met de bouw van een hotel. "
-         + "Doesburg heeft verscheidene vaderlandse figuren binnen haar muren gekend waaronder zeeheld Jan van Kinsbergen, de familie Verhuell waarnaar de Verhuellweg is vernoemd (en niet Verheulsweg zoals elders in de gegevens over Doesburg staat vermeld)."
+         + "Doesburg heeft verscheidene vaderlandse figuren binnen haar muren gekend waaronder zeeheld Jan van Kinsbergen, de familie Verhuell waarnaar de Verhuellweg is vernoemd (en niet Verheulsweg zoals elders in de gegevens over Doesburg staat vermeld).")
             .Split(new char[] { ' ' }, 256, StringSplitOptions.RemoveEmptyEntries);
 		}
 	}

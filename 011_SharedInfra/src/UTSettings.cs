@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
+using System.Xml.Serialization;
 
 namespace Shared.Infra
 {
@@ -13,6 +14,21 @@ namespace Shared.Infra
         public string AboutBoxBackgroundImgPath { get; set; }
         public string BackgroundImgPath { get; set; }
         public string IconPath { get; set; }
+
+        // The screens' sorting, block size and OBIS settings live in the user's settings.
+        [XmlIgnore] public SortingType Sorting { get { return (SortingType)GlobalSettings.UTUserSettings.Sorting; } set { GlobalSettings.UTUserSettings.Sorting = (UTUserSettings.SortingType)value; } }
+        [XmlIgnore] public string GridSorting { get { return GlobalSettings.UTUserSettings.GridSorting; } set { GlobalSettings.UTUserSettings.GridSorting = value; } }
+        [XmlIgnore] public string GridSortingDirection { get { return GlobalSettings.UTUserSettings.GridSortingDirection; } set { GlobalSettings.UTUserSettings.GridSortingDirection = value; } }
+        [XmlIgnore] public decimal BlockSize { get { return GlobalSettings.UTUserSettings.BlockSize; } set { GlobalSettings.UTUserSettings.BlockSize = value; } }
+        [XmlIgnore] public bool ShowObisCode { get { return GlobalSettings.UTUserSettings.ShowObisCode; } set { GlobalSettings.UTUserSettings.ShowObisCode = value; } }
+
+        public enum SortingType
+        {
+            Alphabet,
+            Category,
+            Alphabetical = Alphabet,
+            Catogorized = Category
+        }
 
 		public void CheckUTSettings()
 		{

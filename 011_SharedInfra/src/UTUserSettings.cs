@@ -1,10 +1,9 @@
-using Shared.Infra.Properties;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using static Shared.Infra.UTUserSettings;
+using static Shared.Infra.UTUserSettings.Settings;
 
 namespace Shared.Infra
 {

@@ -21,10 +21,11 @@ namespace Shared.Infra.MeterObjectFormat
             {
                 return ValidateIntegerValue(value, parsedFormat);
             }
-            else
+            else if (format.StartsWith("F"))
             {
                 return ValidateFixedPointValue(value, parsedFormat);
             }
+            return parsedFormat.IsValid;
         }
 
         /// <summary>

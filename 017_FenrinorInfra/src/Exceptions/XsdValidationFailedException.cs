@@ -1,6 +1,6 @@
 using System;
 
-namespace Fenrinor.Infra.Exceptions
+namespace Shared.Infra.Exceptions
 {
     public class XsdValidationFailedException : Exception
     {
