@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Shared.Infra.GlobalSettings;
+using static Shared.Infra.GlobalSettings;
 
 namespace Fenrinor.Business.UserSession
 {

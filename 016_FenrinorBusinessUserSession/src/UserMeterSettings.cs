@@ -1,4 +1,4 @@
-using Shared.Infra.GlobalSettings;
+using static Shared.Infra.GlobalSettings;
 
 namespace Fenrinor.Business.UserSession
 {

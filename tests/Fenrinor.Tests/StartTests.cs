@@ -14,13 +14,13 @@ namespace Fenrinor.Tests
         public void StartLoadsSettingsWrittenBefore()
         {
             string folder = TestData.NewFolder();
-            Program.Start(folder);
+            TestData.Start(folder);
             GlobalSettings.UTSettings.ScreenTransparency = 42;
             GlobalSettings.UTUserSettings.BlockSize = 12;
             UTSerializer.Save(GlobalSettings.UTSettingsFileName, GlobalSettings.Settings);
             GlobalSettings.UTUserSettings.Save();
 
-            Program.Start(folder);
+            TestData.Start(folder);
 
             Assert.Equal(42, GlobalSettings.UTSettings.ScreenTransparency);
             Assert.Equal(12, GlobalSettings.Settings.BlockSize);
@@ -30,7 +30,7 @@ namespace Fenrinor.Tests
         [Fact]
         public void MainWindowOpensAndCloses()
         {
-            Program.Start(TestData.NewFolder());
+            TestData.Start();
             TestData.RunOnUiThread(() =>
             {
                 var form = new MainForm();
