@@ -8,5 +8,7 @@ namespace Shared.Business.Connection
         Default = 0,
         Read = 1,
         Changed = 2,
+        Empty = Default,
+        Downloaded = Read,
     }
 }

@@ -31,7 +31,8 @@ namespace Shared.Business.Connection
 
         public enum ReadMode
         {
-            ReadAll, ReadFromStart, ReadUntilEnd, Normal
+            ReadAll, ReadFromStart, ReadUntilEnd, Normal,
+            All = ReadAll, FromStartDate = ReadFromStart, UntilEndDate = ReadUntilEnd, DuringRange = Normal
         };
 
         public MeterObjectArchiveValue() : base() { }
@@ -143,7 +144,7 @@ namespace Shared.Business.Connection
         {
             // ObjectType must name a member of MoTypes. Archive, billing and scheduler types
             // cannot take a value from a single cell, so they throw instead.
-            string type = cell.CellMeterObjectValue.ObjectType;
+            string type = ((MeterObjectValue)cell.CellMeterObjectValue).ObjectType;
             switch ((UTEnums.MoTypes)UTEnums.StringToEnum(typeof(UTEnums.MoTypes), type))
             {
                 case UTEnums.MoTypes.Billing:

@@ -104,8 +104,7 @@ namespace Shared.Business.Connection
             switch (param)
             {
                 case UTEnums.ToStringParam.Meter:
-                    // Uses the current culture's default format, not a fixed meter layout.
-                    returnValue = value.ToString();
+                    returnValue = value.ToString("yyMMddHHmmss", CultureInfo.InvariantCulture);
 
                     break;
                 case UTEnums.ToStringParam.Logging:

@@ -2,7 +2,7 @@ using System;
 using System.Text.RegularExpressions;
 using Shared.Connection;
 using Shared.Infra.SessionFile;
-using Shared.Infra.UTEnums;
+using static Shared.Infra.UTEnums;
 
 namespace Shared.Business.Connection
 {
@@ -47,7 +47,7 @@ namespace Shared.Business.Connection
         /// I.e. a fixed point decimal value from the meter will allways have same offset after
         /// reading and where a 1-0 factor will shift the decimal point and i.e. change the offset.
         /// </summary>
-        public override int Factor
+        public override double Factor
         {
             get
             {
@@ -59,7 +59,7 @@ namespace Shared.Business.Connection
                 // Only factors written as 1 followed by zeros move the decimal point; 10 gives a
                 // shift of 1, 25 leaves decimalShift as it was.
                 var factorPrefix = new Regex("^1(0)*$");
-                var match = factorPrefix.Match(Factor.ToString());
+                var match = factorPrefix.Match(Factor.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 if (match.Success)
                 {
                     decimalShift = match.Value.Length - 1;
@@ -349,7 +349,7 @@ namespace Shared.Business.Connection
             if (isValid)
             {
                 var factorPrefix = new Regex("^1(0)*$");
-                var match = factorPrefix.Match(Factor.ToString());
+                var match = factorPrefix.Match(Factor.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 isValid = match.Success;
                 // decimalShift is also set here, but this only matters when the factor matched.
                 decimalShift = match.Value.Length - 1;

@@ -37,7 +37,7 @@ namespace Shared.Business.Connection
         {
             get
             {
-                return UTEnums.ReadCommands.Logger;
+                return UTEnums.ReadCommands.R6;
             }
         }
         #endregion

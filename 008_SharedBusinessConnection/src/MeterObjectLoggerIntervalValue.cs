@@ -5,7 +5,7 @@ using System.Data;
 using Shared.Business.Archives;
 using Shared.Connection;
 using Shared.Infra;
-using Shared.Infra.UTEnums;
+using static Shared.Infra.UTEnums;
 using Shared.MeterDatabase.Collections;
 
 namespace Shared.Business.Connection
@@ -32,7 +32,7 @@ namespace Shared.Business.Connection
 
         protected override ReadCommands ReadCommand
         {
-            get { return ReadCommands.UT_READ_INTERVAL_LOOGER_ARCHIVE; }
+            get { return ReadCommands.R6; }
         }
 
         /// <summary>

@@ -4,7 +4,7 @@ using System.Data;
 using Shared.Business.Archives;
 using Shared.Connection;
 using Shared.Infra;
-using Shared.Infra.UTEnums;
+using static Shared.Infra.UTEnums;
 using Shared.MeterDatabase.Collections;
 
 namespace Shared.Business.Connection
@@ -19,7 +19,7 @@ namespace Shared.Business.Connection
 
         protected override ReadCommands ReadCommand
         {
-            get { return ReadCommands.UT_READ_INTERVAL_LOOGER_ARCHIVE; }
+            get { return ReadCommands.R6; }
         }
 
         public MeterObjectArchive Archive

@@ -160,7 +160,7 @@ namespace Shared.Business.Connection
         /// <summary>
         /// Factor value belonging to the MeterObjectValue. 
         /// </summary>
-        public virtual int Factor { get; set; }
+        public virtual double Factor { get; set; }
         /// <summary>
         /// Format value belonging to the MeterObjectValue.
         /// </summary>
@@ -749,9 +749,9 @@ namespace Shared.Business.Connection
         public string Language { get; set; } = "en-US";
         public List<MeterObjectActions> ActionsList { get; } = new List<MeterObjectActions>();
 
-        protected virtual Infra.UTEnums.ReadCommands ReadCommand { get; } = Infra.UTEnums.ReadCommands.RSET;
+        protected virtual Infra.UTEnums.ReadCommands ReadCommand { get; } = Infra.UTEnums.ReadCommands.R5;
 
-        protected virtual Infra.UTEnums.WriteCommands WriteCommand { get; } = Infra.UTEnums.WriteCommands.WSTB;
+        protected virtual Infra.UTEnums.WriteCommands WriteCommand { get; } = Infra.UTEnums.WriteCommands.W5;
         
         public String ValueReceivedFromMeter { get; set; } = string.Empty;
 

@@ -359,8 +359,7 @@ namespace Shared.Business.Connection
             mov.Code = meterObject.moCode;
             mov.Description = meterObject.GetDescription(Language);
             mov.VarType = meterObject.moType;
-            // Explicit cast to int; this truncates or throws depending on moFactor's type.
-            mov.Factor = (int) meterObject.moFactor;
+            mov.Factor = meterObject.moFactor;
             mov.Name = meterObject.GetName(Language);
             mov.Unit = meterObject.moUnit;
             mov.ObjectType = meterObject.moType;

@@ -4,7 +4,7 @@ using System.Data;
 using Shared.Business.Reports;
 using Shared.Connection;
 using Shared.Infra;
-using Shared.Infra.UTEnums;
+using static Shared.Infra.UTEnums;
 using Shared.Infra.SessionFile;
 using Shared.MeterDatabase.Collections;
 using Shared.Business.Archives;
@@ -30,7 +30,7 @@ namespace Shared.Business.Connection
         {
             get
             {
-                return ReadCommands.SML_GetProfile_Req;
+                return ReadCommands.R6;
             }
         }
 
@@ -423,11 +423,6 @@ namespace Shared.Business.Connection
     /// </summary>
     public class MeterObjectPasswordValue : MeterObjectStringValue
     {
-        /// <summary>
-        /// This field is never read in this class.
-        /// </summary>
-        private System.Windows.Forms.TextBox myTextBox = new System.Windows.Forms.TextBox();
-
         public MeterObjectPasswordValue() : base()
         {
         }
@@ -506,7 +501,7 @@ namespace Shared.Business.Connection
         {
             get
             {
-                return ReadCommands.SML_Inttype1_Req;
+                return ReadCommands.R5;
             }
         }
 

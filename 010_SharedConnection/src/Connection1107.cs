@@ -5,14 +5,13 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using Shared.Connection.Events;
 using Shared.Infra;
-using Shared.Infra.UTEnums;
+using static Shared.Infra.UTEnums;
 using ErrorEventArgs = Shared.Infra.ErrorEventArgs;
 
 namespace Shared.Connection
 {
     using System.Collections.Generic;
     using System.Linq;
-    using Shared.Business.Reports.TransportServices;
     using log4net;
 
     internal class Connection1107 : Connection, I1107

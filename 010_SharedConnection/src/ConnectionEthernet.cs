@@ -293,14 +293,19 @@ namespace Shared.Connection
                 try
                 {
                     int BytesRead = m_ServerStream.EndRead(result);
+                    // Zero bytes: the remote side closed the connection, so the link is lost.
+                    if (BytesRead == 0)
+                    {
+                        OnErrorOccurred(new ErrorEventArgs(ErrorCode.ConnectionFailure, m_EthernetAddress));
+                        return;
+                    }
                     // The whole buffer is corrected, but only the first BytesRead bytes are
                     // decoded; for example, 10 bytes read out of 4096 give a 10-character string.
                     string sMesg = System.Text.Encoding.ASCII.GetString(CorrectAscii8Bit(m_ReadBuffer), 0, BytesRead);
                     base.OnDataReceived(new DataReceivedEventArgs(sMesg));
                     m_ServerStream.Flush();
                     // The next read is queued only after the data has been passed on, which keeps
-                    // received chunks in order; a zero-byte read (remote close) also queues
-                    // another read.
+                    // received chunks in order.
                     m_ServerStream.BeginRead(m_ReadBuffer, 0, m_ReadBuffer.Length, ethernet_DataReceived, m_ServerStream);
                 }
                 catch

@@ -19,8 +19,8 @@ namespace Shared.Connection
 
       // validate against xsd
       XmlSchemaSet schemas = new XmlSchemaSet();
-      // A relative path, resolved against the process's current directory.
-      schemas.Add("", "ConnectionStack.xsd");
+      // Shipped beside the program.
+      schemas.Add("", System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConnectionStack.xsd"));
 
       XmlReaderSettings settings = new XmlReaderSettings();
       settings.ValidationType = ValidationType.Schema;

@@ -6,7 +6,7 @@ using Shared.Business.Reports;
 using Shared.Infra;
 using Shared.Infra.Exceptions;
 using Shared.Infra.SessionFile;
-using Shared.Infra.UTEnums;
+using static Shared.Infra.UTEnums;
 using log4net;
 
 namespace Shared.Connection

@@ -1,5 +1,5 @@
 using Shared.Infra;
-using Shared.Infra.UTEnums;
+using static Shared.Infra.UTEnums;
 
 namespace Shared.Connection
 {

@@ -1,4 +1,4 @@
-using Connection_SS.FSMMessages;
+using static Connection_SS.FSMMessages;
 
 namespace Shared.Connection
 {

@@ -7,7 +7,11 @@ namespace Shared.Connection
     {
         Ok,
         Error,
-        ReconnectFailed
+        ReconnectFailed,
+        NotUsed,
+        Operational = Ok, Successed = Ok, OK = Ok,
+        NotOk = Error, Failed = Error,
+        UnablToConnect = ReconnectFailed, ConnectionBroken = ReconnectFailed
     }
 
     public delegate void ReadOrWriteFinishedHandler(ReadOrWriteResult result);

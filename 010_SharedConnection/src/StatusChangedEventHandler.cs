@@ -1,4 +1,4 @@
-using Shared.Infra.UTEnums;
+using static Shared.Infra.UTEnums;
 
 namespace Shared.Connection
 {

@@ -31,8 +31,11 @@ namespace Shared.Infra
             NotSpecified,
             IpModem,
             File,
-            Ethernet
-
+            Ethernet,
+            // Names other parts use for the same layers (shared/ENUMS.md); the database's clType names above are canonical.
+            None = DevNull, C1107 = GSM5i1107, UI = GSM5i1107, AT = GSM5i1107, Tcp = Ethernet, Gsm = TcpIp,
+            Usb = NotSpecified, Unknown = NotSpecified, CommChannel = Rs232, Serial = Rs232, FileLayer = File,
+            ModemLayer = Modem, IpModemLayer = IpModem, IPConnection = IpModem
         };
 
 		public enum MeterObjectValueStates
@@ -47,21 +50,40 @@ namespace Shared.Infra
 			written,				// object is written to meter, but where not local so object not locally stored
             readErrorFromMeter,             // read error from meter (LO4B, carry timer...)
             notReadableByRights,    // the object is not readable by the users user group level
-            receivedValueNotAccordingFormat // the object was set/calculated/... and should be according the set format string, but is not 
+            receivedValueNotAccordingFormat, // the object was set/calculated/... and should be according the set format string, but is not 
                                             // (example : format string is {0:000000.000} and put in the objects value there is 1.1 -> NOK)
+			clean,					// UI: value shown without change marks
+			// aliases used by the business layer and the UI (shared/ENUMS.md)
+			Unknown = init, Default = init, ValueUnknown = init,
+			Valid = read, Read = read, NEW_VALUE = read,
+			UserUnchecked = dirty, ToBeWritten = dirty, Modified = dirty, VALIDATION_VALUE = dirty, ValueSetByUser = dirty,
+			Changed = dirty, WaitingToBeWrittenToMeter = dirty, Writing = dirty, Dirty = dirty, Current = dirty,
+			UserChecked = written, Written = written, VALIDATED_VALUE = written, ValueIsCorrect = written, Validated = written, Saved = written,
+			NotValid = writeError, OUT_OF_RANGE = writeError, ValueWriteFailed = writeError, WriteError = writeError,
+			Error = readError, ReadError = readError,
+			EndOfFile = readErrorFromMeter, ValueIsIncorrect = readErrorFromMeter, VALIDATION_ERROR = readErrorFromMeter,
+			ERRORED = readErrorFromMeter, ReadErrorGotFromMeter = readErrorFromMeter,
+			FormatError = receivedValueNotAccordingFormat, VALIDATION_ERROR_VALUE = receivedValueNotAccordingFormat,
+			ReceivedValueNotAccordingFormat = receivedValueNotAccordingFormat,
+			ReadNotNow = notReadableByRights, NotReadable = notReadableByRights,
+			PreReadSetNotNow = local, ValueEntered = local,
+			ReWrite = rewrite,
+			Clean = clean,
 		};
 
 		public enum MoAccessTypes
 		{
 			R,						// read
 			W,						// write
+			Null = R, Basic = W,
 		};
 
 		public enum MoActions
         {
             READ,
             WRITE,
-            RESET
+            RESET,
+            Read = READ, Write = WRITE, WriteSet = WRITE, Reset = RESET, WriteReset = RESET
         };
 
 		public enum MoTypes
@@ -82,6 +104,18 @@ namespace Shared.Infra
 			String,
 			Scheduler,
 			Time,
+			// aliases used by the business layer and the reports (shared/ENUMS.md)
+			DataReadout = BillingData, Billing = BillingData, DATAREADOUT = BillingData,
+			Boolean = CurrentDate, Logger_Date = CurrentDate,
+			EnumDate = CurrentTime, Logger_Time = CurrentTime,
+			Integer = Int, UnsignedInteger = Int,
+			Logger_History = LoggerHistorical, Historical = LoggerInterval,
+			Logger_Calibration = LoggerMetrological, Logger_Status = LoggerOperational,
+			ARCHIVE_LOGHISTORICAL = LoggerHistorical, ARCHIVE_LOGINTERVAL = LoggerInterval,
+			ARCHIVE_LOGMETROLOGICAL = LoggerMetrological, ARCHIVE_LOGOPERATIONAL = LoggerOperational,
+			SCHEDULER_0 = Scheduler, DATE = Date, TIME = Time,
+			IDENTIFICATION = String, AUTHENTICATION = Password, LCDDISPLAY = FixedPoint, CHANGE_LCDDISPLA = BitField,
+			CHANGE_TIME = CurrentTime, CHANGE_AUTHENTICATION = CurrentDate, EVENT_MODE = Int, UNKNOWN_MOTYPE = DateTime,
 		};
 
 		public enum ReadCommands
@@ -119,7 +153,10 @@ namespace Shared.Infra
 			/// <summary>
 			/// The Layer is in opened to closed transit state
 			/// </summary>
-			Closing
+			Closing,
+
+			ReadyForCommunication = Open, Connected = Open, IsConnected = Open,
+			Disconnected = Closed, IsDisconnected = Closed
 		}
 
 		public enum ToStringParam
@@ -134,6 +171,14 @@ namespace Shared.Infra
 			/// </summary>
 			Meter1107,
 			UI,
+
+			// aliases used by the business layer and the reports (shared/ENUMS.md)
+			MeterInterface = Value1107, Simple = Value1107, Meter = Value1107, SeparatedValue = Value1107,
+			ToTransportString = Value1107, INTERVAL_PERCENTAGE = Value1107,
+			WithCodeAndUnit = Meter1107, Details = Meter1107, Logging = Meter1107, ConvertedValue = Meter1107,
+			ToArchiveString = Meter1107, TEXT = Meter1107,
+			UserInterface = UI, TextLine = UI, Human = UI, FormattedValue = UI, ToDefaultFormat = UI,
+			INTERVAL_TIME = UI, ACCESS = UI,
 		}
 
 		public enum WriteCommands

@@ -29,8 +29,11 @@ namespace Shared.Infra
 
 			DateTime outValue;
 			string[] formats = { "yyMMdd"};
+			string simple = SimplifyDateTime(value);
+			simple = simple.Length == 7 ? simple.Substring(1) : simple; // leading DST digit
 			
-			if (!DateTime.TryParseExact(value, formats, LocalizationManager.Instance.SystemCulture, DateTimeStyles.None, out outValue))
+			if (!DateTime.TryParseExact(simple, formats, LocalizationManager.Instance.SystemCulture, DateTimeStyles.None, out outValue)
+				&& !DateTime.TryParse(value, LocalizationManager.Instance.SystemCulture, DateTimeStyles.None, out outValue))
 			{
 				outValue = new DateTime(1900, 1, 1);
 			}

@@ -159,9 +159,9 @@ namespace Fenrinor.Business.MeterSession
         {
             if (e.Success)
             {
-                // Only a successful BILLING_DATA action starts the billing read. Other successful
-                // actions are ignored.
-                if (e.Action == Connection_SS.FSMMessages.Action.BILLING_DATA)
+                // The discovery chain (ConnectToDevice, Break) ending with a successful Break
+                // starts the billing read. Other successful actions are ignored.
+                if (e.Action == Connection_SS.FSMMessages.Action.Break)
                 {
                     // Removing the handler first keeps it to one subscription, because the handler
                     // also unsubscribes itself after the first message.

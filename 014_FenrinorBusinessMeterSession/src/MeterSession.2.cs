@@ -1,6 +1,5 @@
 using System;
 using Shared.Connection;
-using Connection_SS.FSMMessages;
 
 using Action = Connection_SS.FSMMessages.Action;
 using Shared.MeterDatabase.Entities;
@@ -400,6 +399,10 @@ namespace Fenrinor.Business.MeterSession
                 // and the Disconnect update has fired before ForcedDisconnect listeners run.
                 ForcedDisconnect?.Invoke();
             }
+            else if (IdentificationLine == IdentificationNotSet)
+            {
+                IdentificationLine = e.IdentificationLine;
+            }
         }
 
         private void communicationModule_ErrorReceived(object sender, Shared.Infra.ErrorEventArgs e)
@@ -538,7 +541,7 @@ namespace Fenrinor.Business.MeterSession
             OnMeterSessionUpdated(MeterSessionEventArgsEnum.Connect, false);
         }
 
-        public void Disconnect(bool intermediate)
+        public void Disconnect(bool intermediate = false)
         {
             // Before InitSession there is no module, so only the Disconnect update is raised.
             this.m_CommunicationModule?.DisconnectFromDevice();
@@ -552,7 +555,11 @@ namespace Fenrinor.Business.MeterSession
             OnConnectionStatusResetting();
         }
 
-        public void Read(Shared.Business.Connection.MeterObjectValue meterObjectValue, bool isLastItem)
+        /// <summary>
+        /// Every read goes to the meter (nothing is cached here), so forceRead changes nothing;
+        /// without isLastItem the read counts as the last of its batch.
+        /// </summary>
+        public void Read(Shared.Business.Connection.MeterObjectValue meterObjectValue, bool isLastItem = true, bool forceRead = false)
         {
             // The value is remembered so that a CleanUpMeterObjectValue request from the module
             // can clean it up. The argument must not be null.

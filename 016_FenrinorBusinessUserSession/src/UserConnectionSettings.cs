@@ -32,7 +32,10 @@ namespace Fenrinor.Business.UserSession
         public LayerType TypeLayer => _typeLayer;
 
         public IList<ConnectionStack> AvailableConnectionStacks { get; private set; }
-        public ConnectionStack SelectedConnectionStack { get; set; }
+        /// <summary>
+        /// The same stack as SelectedStack: the one the settings edit, save and build.
+        /// </summary>
+        public ConnectionStack SelectedConnectionStack { get { return SelectedStack; } set { SelectedStack = value; } }
 
         public ConnectionStack SelectedStack
         {
@@ -168,6 +171,16 @@ namespace Fenrinor.Business.UserSession
                     ModbusSendCommandEnabled = mb[0].mbSendCommand == 1;
                     ModbusSendCommandType = mb[0].mbType;
                     ModbusSendCommandBaudRate = mb[0].mbBaudRate;
+
+                    // The serial layer of the stack built next reads the command from here; a
+                    // modem layer in that stack sets IsModemConnection again.
+                    int baudRate;
+                    ModbusSettings.IsModemConnection = false;
+                    ModbusSettings.SendCommand = ModbusSendCommandEnabled;
+                    ModbusSettings.CommandType = mb[0].mbType ?? string.Empty;
+                    ModbusSettings.Command = (mb[0].mbType == "RTU" ? mb[0].mbRtuCommand : mb[0].mbAsciiCommand) ?? string.Empty;
+                    ModbusSettings.Timeout = (int)mb[0].mbCommandTimeout;
+                    ModbusSettings.BaudRate = int.TryParse(mb[0].mbBaudRate, out baudRate) ? baudRate : ModbusSettings.BaudRate;
                 }
                 else
                 {
@@ -229,10 +242,10 @@ namespace Fenrinor.Business.UserSession
             {
                 foreach (ConnectionLayer cl in _selectedStack.ConnectionLayer)
                 {
-                    // Layers are matched by the enum name against clType, not through the mapping
-                    // in SelectedLayer. When nothing matches, nothing is saved and no error is
-                    // raised.
-                    if (cl.clType == type.ToString())
+                    // Layers are matched by value: clType is parsed, so any name of the same layer
+                    // type matches. When nothing matches, nothing is saved and no error is raised.
+                    LayerType clType;
+                    if (Enum.TryParse(cl.clType, out clType) && clType == type)
                     {
                         connectionLayer = cl;
                         break;
@@ -242,6 +255,8 @@ namespace Fenrinor.Business.UserSession
                 if (connectionLayer != null)
                 {
                     GlobalSettings.UTUserSettings.AddOrUpdateConnectionProperty(connectionLayer.clId, key, value);
+                    // Saved at once: the next InitSession reloads the user settings from disk.
+                    GlobalSettings.UTUserSettings.Save();
                 }
             }
             else

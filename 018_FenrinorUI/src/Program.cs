@@ -1,7 +1,10 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
+using Fenrinor.Business.UserSession;
 using Shared.Infra;
+using Shared.MeterDatabase;
+using Shared.MeterDatabase.Collections;
 
 namespace Fenrinor.UI
 {
@@ -12,7 +15,23 @@ namespace Fenrinor.UI
         {
             Start(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Fenrinor"));
             Application.EnableVisualStyles();
+            var userLogin = new UserLogin();
+            using (var login = new LoginForm(userLogin))
+            {
+                if (login.ShowDialog() != DialogResult.OK) return;
+            }
             Application.Run(new MainForm());
+        }
+
+        /// <summary>
+        /// Makes the language the active one: database texts, error texts and the culture follow.
+        /// </summary>
+        public static void ApplyLanguage(string language)
+        {
+            GlobalSettings.UTUserSettings.CurrentLanguage = language;
+            SQLiteUnitOfWork.Instance.SetActiveLanguage(language);
+            ErrorList.Instance.FillDictionary(language);
+            LocalizationManager.Instance.ReloadTranslations();
         }
 
         /// <summary>

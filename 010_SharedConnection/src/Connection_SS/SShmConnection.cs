@@ -4,7 +4,7 @@ using log4net;
 
 namespace Connection_SS
 {
-    public class FSMMessages
+    public partial class FSMMessages
     {
         /// <summary>
         /// Action has its own numbering, separate from the message codes below; the two sets are
@@ -23,7 +23,11 @@ namespace Connection_SS
             BillingData,
             ProgrammingMode,
             Password,
-            Break
+            Break,
+            Clear,
+            CheckBillingPeriodScalerAndUnit,
+            GetBillingPeriodCounterAndTime,
+            GetBillingPeriodMultipleValuesProfile
         };
         /// <summary>
         /// Message codes are matched by value in onMessage switches, so each code must stay unique

@@ -7,8 +7,8 @@ namespace smartstate
     public class Mesg
     {
         public int message;
-        public Object wParam;
-        public Object lParam;
+        public int wParam;
+        public int lParam;
         /// <summary>
         /// Payloads default to a boxed zero, not null, so receivers that read wParam or lParam
         /// without checking get an int.
@@ -20,7 +20,7 @@ namespace smartstate
             lParam  = 0;
         }
 
-        protected internal Mesg(int m, Object w, Object l)
+        protected internal Mesg(int m, int w, int l)
         {
             message = m;
             wParam  = w;
