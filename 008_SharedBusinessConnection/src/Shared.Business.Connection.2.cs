@@ -127,6 +127,7 @@ namespace Shared.Business.Connection
             // The language is set on a shared singleton factory, so it affects every value created
             // after this point, not just those in this tree.
             MeterObjectValueFactory.Instance.Language = this.m_Language;
+            MeterObjectValueFactory.Instance.Cache = this.Cache;
             List<string> meterObjectValues = GetMeterObjectCodes(m_User, m_MeterType);
             // A new tree is built each time, so nodes from an earlier meter type never remain.
             this.m_Tree = new MeterFunctionTree();

@@ -1,20 +1,15 @@
-using System;
-using System.Configuration;
-
 namespace Shared.Infra
 {
     /// <summary>
     /// Program options. LoggingEnabled: when on, the Logger layer is put into the connection stack
-    /// (and the formula texts are shown). It is the appSettings key "LoggingEnabled" of the
-    /// program's .config file, unless the start sets Logging.
+    /// (and the formula texts are shown). It is the program setting UTSettings.LoggingEnabled
+    /// (UTSettings.xml in the data folder, loaded at the start).
     /// </summary>
     public static class CustomSettings
     {
-        public static bool? Logging;
-
         public static bool LoggingEnabled()
         {
-            return Logging ?? string.Equals(ConfigurationManager.AppSettings["LoggingEnabled"], "true", StringComparison.OrdinalIgnoreCase);
+            return GlobalSettings.UTSettings.LoggingEnabled;
         }
     }
 }

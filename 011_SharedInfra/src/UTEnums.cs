@@ -116,6 +116,12 @@ namespace Shared.Infra
 			SCHEDULER_0 = Scheduler, DATE = Date, TIME = Time,
 			IDENTIFICATION = String, AUTHENTICATION = Password, LCDDISPLAY = FixedPoint, CHANGE_LCDDISPLA = BitField,
 			CHANGE_TIME = CurrentTime, CHANGE_AUTHENTICATION = CurrentDate, EVENT_MODE = Int, UNKNOWN_MOTYPE = DateTime,
+			// the UI's names (notes/ui.md §2.4)
+			OldDate = CurrentDate, OctetString = Time, OldTime = CurrentTime, FloatingPoint = FixedPoint, Unsigned = Password,
+			DeviceTime = Scheduler, ModemSetting = Scheduler, EMeter = LoggerHistorical, GMeter = LoggerInterval,
+			Momper = LoggerMetrological, IMeter = LoggerOperational, Others = BillingData,
+			// panel kinds of the UI's factory that no meter object has
+			PhysicalPort = Time + 1, MeterAddressing, BillingCalendar, MeterDateTime, ComCtrl, LogProfile, ZigBee,
 		};
 
 		public enum ReadCommands

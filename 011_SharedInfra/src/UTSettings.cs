@@ -14,6 +14,8 @@ namespace Shared.Infra
         public string AboutBoxBackgroundImgPath { get; set; }
         public string BackgroundImgPath { get; set; }
         public string IconPath { get; set; }
+        /// <summary>When on, the Logger layer goes into the connection stack (CustomSettings.LoggingEnabled).</summary>
+        public bool LoggingEnabled { get; set; }
 
         // The screens' sorting, block size and OBIS settings live in the user's settings.
         [XmlIgnore] public SortingType Sorting { get { return (SortingType)GlobalSettings.UTUserSettings.Sorting; } set { GlobalSettings.UTUserSettings.Sorting = (UTUserSettings.SortingType)value; } }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Fenrinor.UI.DataControls;
-using Fenrinor.Business.Connection;
-using Fenrinor.Infra;
+using Shared.Business.Connection;
+using Shared.Infra;
 using Fenrinor.Business.MeterSession;
 
 namespace Fenrinor.UI
@@ -15,7 +15,7 @@ namespace Fenrinor.UI
     // this class determines the type of a DataControl to be created, and creates the DataControl
     public class DataControlFactory
     {
-        private Dictionary<string, int> m_TypeCount;
+        private Dictionary<UTEnums.MoTypes, int> m_TypeCount;
         private readonly MeterSession m_MeterSession;
 
         #region Events
@@ -45,7 +45,7 @@ namespace Fenrinor.UI
         /// billing check needs exactly one of its own kind with DeviceTime at zero. A null movList
         /// throws in DetermineTypeUsage.
         /// </summary>
-        public DataControl CreateDataControl(List<MeterObjectValue> movList, bool hideObisCode)
+        public DataControl CreateDataControl(List<MeterObjectValue> movList, bool showObisCode)
         {
             DataControl retVal;
 
@@ -86,7 +86,7 @@ namespace Fenrinor.UI
             // key-value view.
             if (dataControlTypes.Count == 0)
             {
-                retVal = new KeyValueDataControl(movList, m_MeterSession, hideObisCode);
+                retVal = new KeyValueDataControl(movList, m_MeterSession, showObisCode);
 
                 // Removing a handler that was never added is a no-op, so this pair leaves exactly
                 // one subscription.
@@ -95,7 +95,7 @@ namespace Fenrinor.UI
             }
             else if (dataControlTypes.Count > 1)
             {
-                retVal = new KeyValueDataControl(movList, m_MeterSession, hideObisCode);
+                retVal = new KeyValueDataControl(movList, m_MeterSession, showObisCode);
 
                 retVal.ShowErrorWindow -= keyValue_ShowErrorWindow;
                 retVal.ShowErrorWindow += keyValue_ShowErrorWindow;
@@ -105,12 +105,12 @@ namespace Fenrinor.UI
                 switch (dataControlTypes[0])
                 {
                     case "KeyValue":
-                        retVal = new KeyValueDataControl(movList, m_MeterSession, hideObisCode);
+                        retVal = new KeyValueDataControl(movList, m_MeterSession, showObisCode);
                         retVal.ShowErrorWindow -= keyValue_ShowErrorWindow;
                         retVal.ShowErrorWindow += keyValue_ShowErrorWindow;
                         break;
                     case "Scheduler":
-                        // The scheduler is the only panel here built without the hideObisCode
+                        // The scheduler is the only panel here built without the showObisCode
                         // flag.
                         retVal = new SchedulerControl(movList, m_MeterSession, null);
                         retVal.ShowErrorWindow -= scheduler_ShowErrorWindow;
@@ -133,12 +133,12 @@ namespace Fenrinor.UI
                         retVal = new IntervalLoggerControl(movList, m_MeterSession, false);
                         break;
                     case "BillingData":
-                        retVal = new DataReadOutControl(movList, m_MeterSession, hideObisCode);
+                        retVal = new DataReadOutControl(movList, m_MeterSession, showObisCode);
                         retVal.ShowErrorWindow -= dataReadout_ShowErrorWindow;
                         retVal.ShowErrorWindow += dataReadout_ShowErrorWindow;
                         break;
                     default:
-                        retVal = new KeyValueDataControl(movList, m_MeterSession, hideObisCode);
+                        retVal = new KeyValueDataControl(movList, m_MeterSession, showObisCode);
                         retVal.ShowErrorWindow -= keyValue_ShowErrorWindow;
                         retVal.ShowErrorWindow += keyValue_ShowErrorWindow;
                         break;
@@ -161,9 +161,9 @@ namespace Fenrinor.UI
         /// <summary>
         /// Always a combined key-value view, with no kind-based selection and no error forwarding.
         /// </summary>
-        public CombinedKeyValueDataControl CreateUserSelectedParametersDataControl(List<MeterObjectValue> movList, bool hideObisCode)
+        public CombinedKeyValueDataControl CreateUserSelectedParametersDataControl(List<MeterObjectValue> movList, bool showObisCode)
         {
-            CombinedKeyValueDataControl userSelectedParametersDataControl = new CombinedKeyValueDataControl(movList, m_MeterSession, hideObisCode);
+            CombinedKeyValueDataControl userSelectedParametersDataControl = new CombinedKeyValueDataControl(movList, m_MeterSession, showObisCode);
 
             return userSelectedParametersDataControl;
         }
@@ -196,28 +196,28 @@ namespace Fenrinor.UI
         // fills a collection that maps types to their usage count
         private void DetermineTypeUsage(List<MeterObjectValue> movList)
         {
-            // Keys are the ObjectType strings, compared ordinally and case-sensitively, so a kind
-            // only counts when ObjectType matches the MoTypes member name exactly. A null
-            // ObjectType throws from the dictionary indexer.
-            m_TypeCount = new Dictionary<string, int>();
+            // Keys are the MoTypes values parsed from ObjectType, so every alias of a kind counts
+            // as that kind (shared/ENUMS.md). A null or unknown ObjectType throws from the parse.
+            m_TypeCount = new Dictionary<UTEnums.MoTypes, int>();
 
             foreach (MeterObjectValue mov in movList)
             {
                 string movType = mov.ObjectType;
 
                 // Example: ObjectTypes {EMeter, EMeter, GMeter} give EMeter=2, GMeter=1.
-                m_TypeCount[movType] = GetCount(movType) + 1;
+                m_TypeCount[(UTEnums.MoTypes)UTEnums.StringToEnum(typeof(UTEnums.MoTypes), movType)] = GetCount(movType) + 1;
             }
         }
 
-        // returns the number of times this type occurs in the list
+        // returns the number of times this type occurs in the list; the name is parsed, so
+        // MoTypes.X.ToString() finds X whichever of its names ToString() gives
         private int GetCount(string movType)
         {
             int count;
 
             // TryGetValue sets count to 0 for a kind that is absent. m_TypeCount is null until
             // DetermineTypeUsage has run, so calling this earlier throws.
-            m_TypeCount.TryGetValue(movType, out count);
+            m_TypeCount.TryGetValue((UTEnums.MoTypes)UTEnums.StringToEnum(typeof(UTEnums.MoTypes), movType), out count);
 
             return count;
         }

@@ -4,12 +4,12 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using Telerik.WinControls.UI;
-using Fenrinor.Business.Connection;
+using Shared.Business.Connection;
 using Fenrinor.Business.MeterSession;
-using Fenrinor.ConnectionFramework;
-using Fenrinor.ConnectionFramework.Events;
-using Fenrinor.Infra;
-using Fenrinor.MeterDatabase.Business;
+using Shared.Connection;
+using Shared.Connection.Events;
+using Shared.Infra;
+using Shared.MeterDatabase.Collections;
 
 namespace Fenrinor.UI.DataControls
 {
@@ -411,7 +411,7 @@ namespace Fenrinor.UI.DataControls
                 }
             }
             
-            UTSerializer.Save(GlobalSettings.UTSettingsFileName, GlobalSettings.Settings);
+            GlobalSettings.UTUserSettings.Save();
             // The settings were just copied from the grid, so this normally adds nothing. That
             // keeps a new sort expression from raising SortChanged and re-entering this handler.
             SortGridView(isForced: false);
@@ -454,14 +454,14 @@ namespace Fenrinor.UI.DataControls
             // Only rdCategory is wired. Checking rdAlphabet unchecks rdCategory, which also fires
             // this handler and stores Alphabet.
             GlobalSettings.Settings.Sorting = rdCategory.Checked ? UTSettings.SortingType.Category : UTSettings.SortingType.Alphabet;
-            UTSerializer.Save(GlobalSettings.UTSettingsFileName, GlobalSettings.Settings);
+            GlobalSettings.UTUserSettings.Save();
             UpdateControl();
         }
 
         private void cbHideObisCode_CheckedChanged(object sender, EventArgs e)
         {
             GlobalSettings.Settings.ShowObisCode = this.cbShowObisCode.Checked;
-            UTSerializer.Save(GlobalSettings.UTSettingsFileName, GlobalSettings.Settings);
+            GlobalSettings.UTUserSettings.Save();
             UpdateControl();
         }
         #endregion // Control Event Handlers

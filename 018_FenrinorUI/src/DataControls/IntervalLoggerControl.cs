@@ -11,11 +11,11 @@ namespace Fenrinor.UI.DataControls
     using Telerik.WinControls.UI;
 
     using Fenrinor.Business;
-    using Fenrinor.Business.Connection;
+    using Shared.Business.Connection;
     using Fenrinor.Business.MeterSession;
-    using Fenrinor.ConnectionFramework;
-    using Fenrinor.Infra;
-    using Fenrinor.MeterDatabase.Business;
+    using Shared.Connection;
+    using Shared.Infra;
+    using Shared.MeterDatabase.Collections;
     using Fenrinor.UI.UserControls;
 
     public partial class IntervalLoggerControl : DataControl
@@ -439,7 +439,7 @@ namespace Fenrinor.UI.DataControls
                 this.MeterSession.ModeCPasswordIncorrect = false;
 
                 this.StopProgressBar();
-                ErrorObject e = ErrorList.Instance.GetErrorByID("ERROR");
+                ErrorObject e = ErrorList.Instance.GetErrorById("ERROR");
 
                 // A description on the "ERROR" entry takes precedence over the generic resource
                 // text.
@@ -578,7 +578,7 @@ namespace Fenrinor.UI.DataControls
             // Persisted on every change, so the last block size is used by the next control
             // created.
             GlobalSettings.Settings.BlockSize = this.nudBlockSize.Value;
-            UTSerializer.Save("UTSettings.xml", GlobalSettings.Settings);
+            GlobalSettings.UTUserSettings.Save();
         }
 
         private void EnableUI(bool enable)

@@ -1,15 +1,14 @@
 using System;
 using System.Windows.Forms;
-using Fenrinor.Business.Attributes;
-using Fenrinor.Business.Connection;
-using Fenrinor.ConnectionFramework;
-using Fenrinor.Infra;
+using Shared.Business.Connection;
+using Shared.Connection;
+using Shared.Infra;
 using Fenrinor.UI.DataControls.DataEditForms;
 using Fenrinor.UI.UserControls;
 using Telerik.WinControls.UI;
 using Telerik.WinControls;
 using Fenrinor.Business.MeterSession;
-using Fenrinor.MeterDatabase.Business;
+using Shared.MeterDatabase.Collections;
 using Fenrinor.UI.Properties;
 using System.Collections.Generic;
 using System.Drawing;
@@ -195,38 +194,40 @@ namespace Fenrinor.UI.DataControls {
                 }
 
                 e.RowElement.Shape = new RoundRectShape(2);
-                switch (state) {
-                    case "readError":
+                // StateForUI is the state's ToString(), which may give any alias of the value, so the
+                // text is parsed back and compared by value.
+                switch ((UTEnums.MeterObjectValueStates)UTEnums.StringToEnum(typeof(UTEnums.MeterObjectValueStates), state)) {
+                    case UTEnums.MeterObjectValueStates.readError:
                         e.RowElement.BackColor = Color.FromArgb(183, 0, 0);
                         e.RowElement.ForeColor = Color.Gainsboro;
                         break;
 
-                    case "dirty":
+                    case UTEnums.MeterObjectValueStates.dirty:
                         e.RowElement.BackColor = GlobalSettings.MediumGrey;
                         e.RowElement.ForeColor = Color.White;
                         break;
 
-                    case "readErrorFromMeter":
+                    case UTEnums.MeterObjectValueStates.readErrorFromMeter:
                         e.RowElement.BackColor = Color.FromArgb(183, 0, 0);
                         e.RowElement.ForeColor = Color.Gainsboro;
                         break;
 
-                    case "notReadableByRights":
+                    case UTEnums.MeterObjectValueStates.notReadableByRights:
                         e.RowElement.BackColor = GlobalSettings.LightGrey;
                         e.RowElement.ForeColor = Color.Black;
                         break;
 
-                    case "receivedValueNotAccordingFormat":
+                    case UTEnums.MeterObjectValueStates.receivedValueNotAccordingFormat:
                         e.RowElement.BackColor = Color.FromArgb(183, 0, 0);
                         e.RowElement.ForeColor = Color.Gainsboro;
                         break;
 
-                    case "writeError":
+                    case UTEnums.MeterObjectValueStates.writeError:
                         e.RowElement.BackColor = Color.Black;
                         e.RowElement.ForeColor = Color.Red;
                         break;
 
-                    case "rewrite":
+                    case UTEnums.MeterObjectValueStates.rewrite:
                         e.RowElement.BackColor = GlobalSettings.MediumGrey;
                         e.RowElement.ForeColor = Color.White;
                         break;
@@ -266,7 +267,7 @@ namespace Fenrinor.UI.DataControls {
                 }
             }
 
-            UTSerializer.Save(GlobalSettings.UTSettingsFileName, GlobalSettings.Settings);
+            GlobalSettings.UTUserSettings.Save();
 
             // The settings were just saved from the grid's own sort, so IsSortChanged normally
             // returns false here and the same expression is not added again.
@@ -606,7 +607,7 @@ namespace Fenrinor.UI.DataControls {
             foreach (var mov in ReadableMeterObjectValueList) {
                 // Falls back to the localized password message when the "ERROR" entry has no
                 // description or its caption reads unknown error, in any letter case.
-                var err = ErrorList.Instance.GetErrorByID("ERROR");
+                var err = ErrorList.Instance.GetErrorById("ERROR");
                 if (String.IsNullOrEmpty(err.Description) || err.Caption.ToLower() == "unknown error") {
                     mov.ErrorMessage = TextMainForm.ModeCPasswordIncorrect;
                 }
@@ -908,14 +909,6 @@ namespace Fenrinor.UI.DataControls {
         private DataEditForm CreateDataEditForm(MeterObjectValue mov) {
             DataEditForm def = null;
             switch (UTEnums.StringToEnum(typeof (UTEnums.MoTypes), mov.VarType)) {
-                case UTEnums.MoTypes.Unknown:
-                    OnShowErrorWindow(TextMainForm.TypeNotSupported, TextMainForm.Error);
-                    break;
-
-                case UTEnums.MoTypes.Char:
-                    OnShowErrorWindow(TextMainForm.TypeNotSupported, TextMainForm.Error);
-                    break;
-
                 case UTEnums.MoTypes.Date:
                 case UTEnums.MoTypes.OldDate:
                     def = new DataEditDateForm(mov, false);
@@ -929,24 +922,8 @@ namespace Fenrinor.UI.DataControls {
                     def = new DataEditFixedPointForm(mov);
                     break;
 
-                case UTEnums.MoTypes.FractionedTimeSpan:
-                    OnShowErrorWindow(TextMainForm.TypeNotSupported, TextMainForm.Error);
-                    break;
-
                 case UTEnums.MoTypes.Integer:
                     def = new DataEditIntForm(mov);
-                    break;
-
-                case UTEnums.MoTypes.ProfileGenericProfileDataSet:
-                    OnShowErrorWindow(TextMainForm.TypeNotSupported, TextMainForm.Error);
-                    break;
-
-                case UTEnums.MoTypes.ProfileMeterEventLogDataSet:
-                    OnShowErrorWindow(TextMainForm.TypeNotSupported, TextMainForm.Error);
-                    break;
-
-                case UTEnums.MoTypes.ProfileStandardizedDataSet:
-                    OnShowErrorWindow(TextMainForm.TypeNotSupported, TextMainForm.Error);
                     break;
 
                 case UTEnums.MoTypes.String:
@@ -957,17 +934,15 @@ namespace Fenrinor.UI.DataControls {
                     def = new DataEditStringForm(mov, false);
                     break;
 
-                case UTEnums.MoTypes.VarDelta:
-                    OnShowErrorWindow(TextMainForm.TypeNotSupported, TextMainForm.Error);
-                    break;
-
                 case UTEnums.MoTypes.OctetString:
                 case UTEnums.MoTypes.OldTime:
                     def = new DataEditDateForm(mov, true);
                     break;
 
+                // Kinds without a dialog (bit fields, loggers, scheduler, billing data) are not
+                // supported here.
                 default:
-                    def = new DataEditForm();
+                    OnShowErrorWindow(TextMainForm.TypeNotSupported, TextMainForm.Error);
                     break;
             }
             // Unsupported types show an error and still yield a plain DataEditForm, so the caller
@@ -1153,7 +1128,7 @@ namespace Fenrinor.UI.DataControls {
         private void rbCategory_CheckedChanged(object sender, EventArgs e) {
             bool alphabetical = false;
             GlobalSettings.Settings.Sorting = rbCategory.Checked ? UTSettings.SortingType.Catogorized : UTSettings.SortingType.Alphabetical;
-            UTSerializer.Save(GlobalSettings.UTSettingsFileName, GlobalSettings.Settings);
+            GlobalSettings.UTUserSettings.Save();
 
             if (GlobalSettings.Settings.Sorting == UTSettings.SortingType.Alphabetical) alphabetical = true;
 
@@ -1163,7 +1138,7 @@ namespace Fenrinor.UI.DataControls {
         private void cbHideObisCode_CheckedChanged(object sender, EventArgs e) {
             var showobis = cbShowObisCode.Checked;
             GlobalSettings.Settings.ShowObisCode = showobis;
-            UTSerializer.Save(GlobalSettings.UTSettingsFileName, GlobalSettings.Settings);
+            GlobalSettings.UTUserSettings.Save();
 
             ToggleView_ObisCode(showobis);
         }

@@ -1,11 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Fenrinor.Business.Connection;
-using Fenrinor.Business.Reports.DataModel;
-using Fenrinor.Infra;
+using Shared.Business.Connection;
+using Shared.Business.Reports;
+using Shared.Infra;
 using Telerik.WinControls;
 using Telerik.WinControls.UI;
 using Telerik.WinControls.Enumerations;
@@ -149,7 +150,7 @@ namespace Fenrinor.UI.UserControls
                         DisplayStyle = DisplayStyle.ImageAndText,
                         Text = TextFunctionGroupControl.ReadWriteSelectedParameters,
                         TextAlignment = ContentAlignment.MiddleLeft,
-                        Image = new Bitmap("Images\\default.png"),
+                        Image = new Bitmap(Path.Combine("Images", "default.png")),
                         ImageAlignment = ContentAlignment.MiddleLeft,
                         TextImageRelation = TextImageRelation.ImageBeforeText,
                         Tag = movs,
@@ -251,7 +252,7 @@ namespace Fenrinor.UI.UserControls
                 DisplayStyle = DisplayStyle.ImageAndText,
                 Text = string.Format(" {0}", mfNode.Translation),
                 TextAlignment = ContentAlignment.MiddleLeft,
-                Image = new Bitmap("Images\\default.png"),
+                Image = new Bitmap(Path.Combine("Images", "default.png")),
                 ImageAlignment = ContentAlignment.MiddleLeft,
                 TextImageRelation = TextImageRelation.ImageBeforeText,
                 Tag = mfNode.MeterObjectValues,
@@ -295,13 +296,13 @@ namespace Fenrinor.UI.UserControls
                 switch (mfNode.MeterFunctionTreeNodeStatus)
                 {
                     case MeterFunctionTreeNodeStatus.Empty:
-                        rbe.Image = new Bitmap("Images\\default.png");
+                        rbe.Image = new Bitmap(Path.Combine("Images", "default.png"));
                         break;
                     case MeterFunctionTreeNodeStatus.Downloaded:
-                        rbe.Image = new Bitmap("Images\\read.png");
+                        rbe.Image = new Bitmap(Path.Combine("Images", "read.png"));
                         break;
                     case MeterFunctionTreeNodeStatus.Changed:
-                        rbe.Image = new Bitmap("Images\\changed.png");
+                        rbe.Image = new Bitmap(Path.Combine("Images", "changed.png"));
                         break;
                     default:
                         // Any status other than these three throws.

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using Fenrinor.Infra;
+using Shared.Infra;
 
 namespace Fenrinor.UI.UserControls
 {

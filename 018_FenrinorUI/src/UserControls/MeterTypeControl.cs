@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using Fenrinor.Infra;
-using Fenrinor.MeterDatabase.Business;
+using Shared.Infra;
+using Shared.MeterDatabase.Entities;
 
 namespace Fenrinor.UI.UserControls
 {
+    public delegate void SelectMeterTypeSuccess(MeterType meterType);
+
     public partial class MeterTypeControl : UserControl
     {
         private List<MeterType> meterTypes;
@@ -35,7 +37,7 @@ namespace Fenrinor.UI.UserControls
             // DataSource.
             cmbMeterTypes.DataSource = new List<MeterType>();
             cmbMeterTypes.DataSource = meterTypes;
-            cmbMeterTypes.DisplayMember = "DefaultDescription";
+            cmbMeterTypes.DisplayMember = "Translation";
             // With an empty list nothing is selected, and the button then raises no event.
             if (meterTypes.Count > 0)
             {

@@ -4,13 +4,17 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Fenrinor.Business.Connection;
+using Shared.Business.Connection;
 using Fenrinor.Business.UserSession;
-using Fenrinor.Infra;
-using Fenrinor.UserGroupDatabase.Business;
+using Shared.Infra;
+using Shared.MeterDatabase.Entities;
 
 namespace Fenrinor.UI.UserControls
 {
+    public delegate void ShowErrorWindowKam1107EventHandler(string description, string caption);
+
+    public delegate void MeterTypeGroupChangedEventHandler(Shared.MeterDatabase.Entities.MeterTypeGroup meterTypeGroup);
+
     /// <summary>
     /// Implementation of the Mideno specific connection settings control
     /// </summary>
@@ -56,7 +60,7 @@ namespace Fenrinor.UI.UserControls
         /// Event handler must be registered and translation for password control must be made.
         /// </summary>
         /// <param name="userGroup"></param>
-        public midenoPropertiesControl(UserGroup userGroup, string sessionLanguage)
+        public midenoPropertiesControl(User userGroup, string sessionLanguage)
         {
             // Set before InitializeComponent and kept true until SetMeterTypeGroup has restored
             // the saved group. Assigning the DataSource raises SelectedIndexChanged, and while
@@ -86,7 +90,7 @@ namespace Fenrinor.UI.UserControls
         /// Additionaly fetches the last valid user setting. If not such a setting exist selects first list entry.
         /// </summary>
         /// <param name="meterTypeGroups"></param>
-        public void SetMeterTypeGroup(List<Fenrinor.MeterDatabase.Business.MeterTypeGroup> meterTypeGroups)
+        public void SetMeterTypeGroup(List<Shared.MeterDatabase.Entities.MeterTypeGroup> meterTypeGroups)
         {
             // Errors here are swallowed. The flag is still cleared and the selection update still
             // runs afterwards.
@@ -102,7 +106,7 @@ namespace Fenrinor.UI.UserControls
                 //fetch updated property setting
                 string currentMeterTypeGroup = userConnSetting.GetProperty("MeterTypeGroup");
                 bool groupFoundReselect = false;
-                Fenrinor.MeterDatabase.Business.MeterTypeGroup refreshValidMeterTypeGroup = SelectValidMeterTypeGroup(meterTypeGroups, currentMeterTypeGroup, out groupFoundReselect);
+                Shared.MeterDatabase.Entities.MeterTypeGroup refreshValidMeterTypeGroup = SelectValidMeterTypeGroup(meterTypeGroups, currentMeterTypeGroup, out groupFoundReselect);
                 if (groupFoundReselect == true)
                 {
                     cmbMeterTypeGroups.SelectedItem = refreshValidMeterTypeGroup;
@@ -120,32 +124,23 @@ namespace Fenrinor.UI.UserControls
         }
 
         /// <summary>
-        /// Fills Translation on every group, which the combo box shows through DisplayMember.
+        /// The combo box shows each group's Translation through DisplayMember.
         /// </summary>
-        private void TranslateMeterTypeGroups(List<Fenrinor.MeterDatabase.Business.MeterTypeGroup> meterTypeGroups)
+        private void TranslateMeterTypeGroups(List<Shared.MeterDatabase.Entities.MeterTypeGroup> meterTypeGroups)
         {
-            //get translation and update in meterTypeGroups
-            foreach (Fenrinor.MeterDatabase.Business.MeterTypeGroup item in meterTypeGroups)
-            {
-                // Falls back to the untranslated Description when no translation exists for the
-                // session language.
-                string translatedDescription = item.GetDefaultDescriptionTranslation(sessionLanguage);
-                if (!string.IsNullOrEmpty(translatedDescription))
-                    item.Translation = translatedDescription;
-                else
-                    item.Translation = item.Description;
-            }        
+            // Translation already gives the active language's text; assigning it would write into
+            // the group's database description.
         }
 
         /// <summary>
         /// Returns the item whose Description equals the stored value. The out flag is true only
         /// for a non-empty stored value that matched.
         /// </summary>
-        private Fenrinor.MeterDatabase.Business.MeterTypeGroup SelectValidMeterTypeGroup(List<Fenrinor.MeterDatabase.Business.MeterTypeGroup> meterTypeGroups, string currentMeterTypeGroup, out bool selectionSuccessfull)
+        private Shared.MeterDatabase.Entities.MeterTypeGroup SelectValidMeterTypeGroup(List<Shared.MeterDatabase.Entities.MeterTypeGroup> meterTypeGroups, string currentMeterTypeGroup, out bool selectionSuccessfull)
         {
             selectionSuccessfull = false;
-            Fenrinor.MeterDatabase.Business.MeterTypeGroup selectedMeterTypeGroup = null;
-            foreach (Fenrinor.MeterDatabase.Business.MeterTypeGroup item in meterTypeGroups)
+            Shared.MeterDatabase.Entities.MeterTypeGroup selectedMeterTypeGroup = null;
+            foreach (Shared.MeterDatabase.Entities.MeterTypeGroup item in meterTypeGroups)
             {
                 // Matches on Description rather than Translation, so the stored group still
                 // matches after a language change.
@@ -173,7 +168,7 @@ namespace Fenrinor.UI.UserControls
         /// </summary>
         /// <param name="userGroup"></param>
         /// <param name="sessionLanguage"></param>
-        private void LoadPasswordNameTranslation(UserGroup userGroup, string sessionLanguage)
+        private void LoadPasswordNameTranslation(User userGroup, string sessionLanguage)
         {
             m_PasswordNames = MeterObjectValueFactory.Instance.GetPasswordNameDescriptions(userGroup, sessionLanguage);
 
@@ -190,7 +185,7 @@ namespace Fenrinor.UI.UserControls
         /// Needs to be invoked after "Refresh Local Databases" was processed.
         /// Refresh the translation of protocol password panels.
         /// </summary>
-        public void refreshMidenoControl(UserGroup userGroup, string sessionLanguage)
+        public void refreshMidenoControl(User userGroup, string sessionLanguage)
         {
             LoadPasswordNameTranslation(userGroup, sessionLanguage);
 
@@ -449,10 +444,10 @@ namespace Fenrinor.UI.UserControls
         /// <param name="cleanUpPasswords"></param>
         private void UpdateMeterTypeGroupSelection(bool cleanUpPasswords)
         {
-            MeterDatabase.Business.MeterTypeGroup meterTypeGroup = cmbMeterTypeGroups.SelectedItem as MeterDatabase.Business.MeterTypeGroup;
+            Shared.MeterDatabase.Entities.MeterTypeGroup meterTypeGroup = cmbMeterTypeGroups.SelectedItem as Shared.MeterDatabase.Entities.MeterTypeGroup;
             // Throws if nothing is selected, so the combo box must have a selection when this
             // runs.
-            userConnSetting.SetProperty("DeviceAddressMeterTypeGroup", meterTypeGroup.DefaultAddress, (UTEnums.LayerType)UTEnums.LayerType.UI);                
+            userConnSetting.SetProperty("DeviceAddressMeterTypeGroup", meterTypeGroup.mtgDefaultAddress, (UTEnums.LayerType)UTEnums.LayerType.UI);                
 
             // During initialization the handler only writes the default address. The group, the
             // password clean-up and the MeterTypeGroupChanged event wait for the final call in

@@ -1,6 +1,6 @@
 using Fenrinor.Business.UserSession;
-using Fenrinor.Infra;
-using Fenrinor.Infra.UTEnums;
+using Shared.Infra;
+using static Shared.Infra.UTEnums;
 using System;
 using System.Windows.Forms;
 

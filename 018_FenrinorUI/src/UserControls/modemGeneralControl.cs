@@ -1,8 +1,8 @@
 using System;
 using System.Windows.Forms;
 using Fenrinor.Business.UserSession;
-using Fenrinor.Infra;
-using Fenrinor.Infra.UTEnums;
+using Shared.Infra;
+using static Shared.Infra.UTEnums;
 
 namespace Fenrinor.UI.UserControls
 {

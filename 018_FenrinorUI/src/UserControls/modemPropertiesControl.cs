@@ -1,5 +1,5 @@
 using Fenrinor.Business.UserSession;
-using Fenrinor.Infra;
+using Shared.Infra;
 using System;
 using System.Windows.Forms;
 

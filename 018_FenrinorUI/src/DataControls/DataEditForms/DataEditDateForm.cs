@@ -1,8 +1,8 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Fenrinor.Business.Connection;
-using Fenrinor.Infra;
+using Shared.Business.Connection;
+using Shared.Infra;
 using Fenrinor.UI.UserControls;
 
 namespace Fenrinor.UI.DataControls.DataEditForms
@@ -119,7 +119,7 @@ namespace Fenrinor.UI.DataControls.DataEditForms
 						((MeterObjectTimeValue)meterObjectValue).SetValue( date );
 					}
 					else
-						((MeterObjectValue)(MeterObjectTimeValue)meterObjectValue).State = Fenrinor.Infra.UTEnums.MeterObjectValueStates.Current;
+						((MeterObjectValue)(MeterObjectTimeValue)meterObjectValue).State = Shared.Infra.UTEnums.MeterObjectValueStates.Current;
 				}
 				else
 				{
@@ -128,7 +128,7 @@ namespace Fenrinor.UI.DataControls.DataEditForms
 						((MeterObjectDateValue)meterObjectValue).SetValue( date );
 					}
 					else
-						((MeterObjectValue)(MeterObjectDateValue)meterObjectValue).State = Fenrinor.Infra.UTEnums.MeterObjectValueStates.Current;
+						((MeterObjectValue)(MeterObjectDateValue)meterObjectValue).State = Shared.Infra.UTEnums.MeterObjectValueStates.Current;
 				}
 			}
 
@@ -152,9 +152,9 @@ namespace Fenrinor.UI.DataControls.DataEditForms
 		#endregion Dispose
 		#region Designer generated code
 
-		Fenrinor.Business.Connection.MeterObjectValue meterObjectValue;
-		Fenrinor.Business.Connection.MeterObjectTimeValue motv;
-		Fenrinor.Business.Connection.MeterObjectDateValue modv;
+		Shared.Business.Connection.MeterObjectValue meterObjectValue;
+		Shared.Business.Connection.MeterObjectTimeValue motv;
+		Shared.Business.Connection.MeterObjectDateValue modv;
 		bool valueChanged = false;
 		bool isTime = false;
 

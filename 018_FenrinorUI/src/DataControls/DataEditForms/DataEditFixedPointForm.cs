@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System.Globalization;
-using Fenrinor.Business.Connection;
-using Fenrinor.Infra;
-using Fenrinor.Infra.NCalcWrapper;
+using Shared.Business.Connection;
+using Shared.Infra;
+using Shared.Infra.NCalcWrapper;
 using Fenrinor.UI.UserControls;
-using Fenrinor.Infra.MeterObjectFormat;
+using Shared.Infra.MeterObjectFormat;
 
 namespace Fenrinor.UI.DataControls.DataEditForms
 {
@@ -339,7 +339,7 @@ namespace Fenrinor.UI.DataControls.DataEditForms
                     }
                     evaluationRes = this.RoundToCorrectDecimals(this.meterObjectFixedPointValue.Format, evaluationRes);
 
-                    valueChanged = Fenrinor.Infra.MeterObjectFormat.FormatInfoValidator.ValidateValue(evaluationRes.ToString(), this.meterObjectFixedPointValue.Format, this.meterObjectFixedPointValue.FormatInfo);
+                    valueChanged = Shared.Infra.MeterObjectFormat.FormatInfoValidator.ValidateValue(evaluationRes.ToString(), this.meterObjectFixedPointValue.Format, this.meterObjectFixedPointValue.FormatInfo);
 
                     // Setting the text raises txtNewValue_TextChanged, which also applies the
                     // interval check to the converted value.
@@ -387,8 +387,8 @@ namespace Fenrinor.UI.DataControls.DataEditForms
         }
         private void InitializeComponent()
         {
-            Fenrinor.Infra.FormatInfo valFormatInfo = new Fenrinor.Infra.FormatInfo();
-            Fenrinor.Infra.FormatInfo valFormatInfo1 = new Fenrinor.Infra.FormatInfo();
+            Shared.Infra.FormatInfo valFormatInfo = new Shared.Infra.FormatInfo();
+            Shared.Infra.FormatInfo valFormatInfo1 = new Shared.Infra.FormatInfo();
             this.tbOldVal = new System.Windows.Forms.TextBox();
             this.lblOldValue = new System.Windows.Forms.Label();
             this.lblNewValue = new System.Windows.Forms.Label();

@@ -1,0 +1,21 @@
+namespace Fenrinor.UI.UserControls {
+    /// <summary>
+    ///   A strongly-typed resource class, for looking up localized strings, etc.
+    /// </summary>
+    internal class TextDetectingMeterMessage {
+        private static global::System.Resources.ResourceManager resourceMan;
+
+        internal static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    resourceMan = new global::System.Resources.ResourceManager("Fenrinor.UI.UserControls.TextDetectingMeterMessage", typeof(TextDetectingMeterMessage).Assembly);
+                }
+                return resourceMan;
+            }
+        }
+
+        internal static global::System.Globalization.CultureInfo Culture { get; set; }
+
+        internal static string DetectMeter { get { return ResourceManager.GetString("DetectMeter", Culture); } }
+    }
+}
