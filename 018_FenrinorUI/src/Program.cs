@@ -16,11 +16,16 @@ namespace Fenrinor.UI
             Start(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Fenrinor"));
             Application.EnableVisualStyles();
             var userLogin = new UserLogin();
-            using (var login = new LoginForm(userLogin))
+            while (true)
             {
-                if (login.ShowDialog() != DialogResult.OK) return;
+                using (var login = new LoginForm(userLogin))
+                {
+                    if (login.ShowDialog() != DialogResult.OK) return;
+                }
+                var mainForm = new MainForm(userLogin);
+                Application.Run(mainForm);
+                if (!mainForm.LoggedOut) return;
             }
-            Application.Run(new MainForm());
         }
 
         /// <summary>

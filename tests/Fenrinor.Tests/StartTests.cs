@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Threading;
 using System.Windows.Forms;
+using Fenrinor.Business.UserSession;
 using Fenrinor.UI;
 using Shared.Infra;
 using Xunit;
@@ -31,9 +32,11 @@ namespace Fenrinor.Tests
         public void MainWindowOpensAndCloses()
         {
             TestData.Start();
+            var login = new UserLogin();
+            Assert.True(login.Login("admin", "admin"));
             TestData.RunOnUiThread(() =>
             {
-                var form = new MainForm();
+                var form = new MainForm(login);
                 bool shown = false;
                 form.Shown += (s, e) => { shown = true; form.Close(); };
                 Application.Run(form);
