@@ -29,6 +29,9 @@ namespace Fenrinor.UI
         private readonly ToolStripMenuItem menuConnect, menuDisconnect, menuReports, menuLanguage;
         private Control overlay;
 
+        /// <summary>The wait message, meter type chooser or tree message shown over the panels, if any.</summary>
+        public Control Overlay => overlay;
+
         public UserLogin UserLogin { get; }
         public MeterSession Session { get; private set; }
         public FunctionGroupControl FunctionGroup { get; } = new FunctionGroupControl { Dock = DockStyle.Left, Width = 230 };
