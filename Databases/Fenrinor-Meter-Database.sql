@@ -4,6 +4,7 @@
 -- Users (userPassword = UTEncrypt.Encrypt(password) of this build, run under Mono):
 --   admin / admin   administrator, language en-US
 --   user  / user    language de-DE
+--   guest / guest   language en-US, in no meter type group: no rights to any meter type
 -- Meter passwords (mopPassword, encrypted the same way):
 --   ModeCPassword 00000000 (P1 in programming mode), Password1 11111111 (writes), Password2 22222222 (resets)
 -- Identification lines that the meter types fit:
@@ -321,7 +322,8 @@ INSERT INTO MeterTypeGroupDescription (mtgId, mtgdLanguage, mtgdDescription) VAL
 
 INSERT INTO User (userId, userName, userPassword, userLanguage, userIsAdministrator) VALUES
     (1, 'admin', 'cjiqGXRlDHLJc2+sCPHmWw==', 'en-US', 1),
-    (2, 'user',  'BnWNO/4RCRkldgfluPuq4Q==', 'de-DE', 0);
+    (2, 'user',  'BnWNO/4RCRkldgfluPuq4Q==', 'de-DE', 0),
+    (3, 'guest', 'Su/3LC+XXwhJB9b/KaRGBQ==', 'en-US', 0);
 INSERT INTO UserXMeterTypeGroup (userId, mtgId) VALUES (1, 1), (2, 1);
 
 -------------------------------------------------------------------------------------------------------

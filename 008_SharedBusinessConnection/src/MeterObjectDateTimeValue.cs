@@ -121,6 +121,23 @@ namespace Shared.Business.Connection
 
         #endregion
 
+        #region Validate
+
+        private DateTime valueSetByUser;
+
+        protected override void SetValidationValues()
+        {
+            valueSetByUser = value;
+        }
+
+        protected override void Validate()
+        {
+            State = valueSetByUser == value ? UTEnums.MeterObjectValueStates.Written : UTEnums.MeterObjectValueStates.WriteError;
+            OnValueWritten(valueSetByUser == value);
+        }
+
+        #endregion
+
         #region Internal MeterObjectFormat Members
 
         public override void ParseFormat()

@@ -337,7 +337,13 @@ namespace MeterStandIn
             lock (m_Data.Values)
             {
                 string old;
-                if (!m_Data.Values.TryGetValue(code, out old))
+                if (m_Data.Loggers.ContainsKey(code))
+                {
+                    // W5 on a logger's code resets the logger: its lines are erased.
+                    m_Data.Loggers[code].Clear();
+                    reply = ACK.ToString();
+                }
+                else if (!m_Data.Values.TryGetValue(code, out old))
                 {
                     reply = Frame(STX + m_Data.Unknown + ETX);
                 }
