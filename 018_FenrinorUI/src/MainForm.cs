@@ -142,7 +142,8 @@ namespace Fenrinor.UI
         {
             CurrentDataControl?.Dispose();
             CurrentDataControl = control;
-            if (control is DataControl dataControl) dataControl.ShowErrorWindow += ShowError;
+            // The factory forwards the errors of the other panels.
+            if (control is IntervalLoggerControl || control is CombinedKeyValueDataControl) ((DataControl)control).ShowErrorWindow += ShowError;
             control.Dock = DockStyle.Fill;
             dataPanel.Controls.Add(control);
         }

@@ -799,7 +799,7 @@ namespace Fenrinor.UI.DataControls {
                 if (meterObjectValue.State == UTEnums.MeterObjectValueStates.ReWrite) {
                     ShowValueRewriteHelp(meterObjectValue);
                 } else {
-                    if (meterObjectValue.Category == "Scheduler") {
+                    if (meterObjectValue is MeterObjectSchedulerValue) {
                         ShowEditSchedulerScreen(meterObjectValue);
                     } else {
                         if (meterObjectValue.ReadBeginTime == DateTime.MinValue) {
