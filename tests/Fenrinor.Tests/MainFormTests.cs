@@ -1,4 +1,9 @@
+using System.IO;
 using System.Linq;
+using System.Windows.Forms;
+using Fenrinor.UI;
+using Fenrinor.UI.UserControls;
+using Shared.Infra;
 using Xunit;
 
 namespace Fenrinor.Tests
@@ -15,6 +20,51 @@ namespace Fenrinor.Tests
                 var groups = program.Form.Session.MeterFunctionTree.Nodes.Select(n => n.Name).ToList();
                 Assert.Contains("Loggers", groups);
                 Assert.Empty(program.Messages);
+            }
+        }
+    
+
+        [Fact]
+        public void StackAndFileChosenInTheSettingsDialogAreUsedAtTheNextConnect()
+        {
+            using (var program = new ProgramSession(connect: false))
+            {
+                string session = Path.Combine(TestData.NewFolder(), "meter.xml");
+                File.Copy(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Sessions", "Session.xml"), session);
+                program.Run(() =>
+                {
+                    using (var dialog = new ConnectionSettingsForm(program.Form.UserLogin))
+                    {
+                        dialog.Show();
+                        dialog.SelectStack(dialog.Settings.AvailableConnectionStacks.Single(s => s.csName == "File"));
+                        dialog.SelectLayer(dialog.Settings.SelectedStack.ConnectionLayer.Single(l => l.clType == "File"));
+                        var box = dialog.LayerControl.Controls.Find("txtFileLocation", true).Single();
+                        box.Focus();
+                        box.Text = session;
+                        Assert.True(dialog.Apply());
+                    }
+                    program.Form.Connect();
+                });
+                ProgramSession.WaitUntil(() => program.Form.Factory != null, "function tree");
+                Assert.Equal("GT200", program.Form.Session.MeterTypeDescription);
+                Assert.Equal("/WIG5GT200\r\n", program.Form.Session.IdentificationLine);
+            }
+        }
+
+        [Fact]
+        public void LanguageMenuChangesTheCultureAndLogOutClosesTheWindowKeepingTheLanguage()
+        {
+            using (var program = new ProgramSession(connect: false))
+            {
+                program.Run(() => program.Form.ChangeLanguage("de-DE"));
+                Assert.Equal("de-DE", LocalizationManager.Instance.SystemCulture.Name);
+                program.Run(() => program.Form.Logout());
+                ProgramSession.WaitUntil(() => program.Form.IsDisposed, "window closed");
+                Assert.True(program.Form.LoggedOut);
+                Assert.True(program.Form.UserLogin.Login("admin", "admin"));
+                Assert.Equal("de-DE", program.Form.UserLogin.Language);
+                program.Form.UserLogin.ChangeLanguage("en-US");
+                program.Form.UserLogin.Logout();
             }
         }
     }

@@ -25,7 +25,7 @@ namespace Fenrinor.Tests
         public List<string> Messages { get; } = new List<string>();
         private readonly Thread ui;
 
-        public ProgramSession(string user = "admin", string meterType = "MT100", string folder = null)
+        public ProgramSession(string user = "admin", string meterType = "MT100", string folder = null, bool connect = true)
         {
             TestData.Start(folder);
             Server.Start(0, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "meter-data.txt"), false);
@@ -47,6 +47,7 @@ namespace Fenrinor.Tests
             ui.SetApartmentState(ApartmentState.STA);
             ui.Start();
             Assert.True(shown.WaitOne(10000), "main window not shown");
+            if (!connect) return;
             Run(() => Form.Connect());
             WaitUntil(() => Form.Overlay is MeterTypeControl, "meter type chooser");
             var type = SQLiteUnitOfWork.Instance.MeterTypeRepository.GetAll().Single(t => t.mtDescription == meterType);
@@ -76,7 +77,7 @@ namespace Fenrinor.Tests
 
         public void Dispose()
         {
-            Run(() => Form.Close());
+            if (!Form.IsDisposed) Run(() => Form.Close());
             ui.Join(10000);
             Server.Stop();
         }
