@@ -458,7 +458,10 @@ namespace Shared.Connection
     private void SendBillingData()
     {
       string reply = ((char)SpecialCharacters.STX).ToString(CultureInfo.InvariantCulture);
-      reply += string.Format("{0}({1})", m_MeterFile.RepMeter.MeterObjectCode, m_MeterFile.RepMeter.MeterObjectValue);
+      if (!string.IsNullOrEmpty(m_MeterFile.RepMeter.MeterObjectCode))
+      {
+        reply += string.Format("{0}({1}){2}{3}", m_MeterFile.RepMeter.MeterObjectCode, m_MeterFile.RepMeter.MeterObjectValue, '\r', '\n');
+      }
       foreach(RepArchiveDataReadoutMeterObjectValue moValue in m_MeterFile.DataReadOut.MeterObjectValues)
       {
         reply += string.Format("{0}({1})", moValue.Code, moValue.Value);

@@ -59,6 +59,7 @@ namespace Shared.Infra
 
 		public static object Load(string path, Type type, string xsdPath)
 		{
+			path = InDataPath(path);
 			ValidateXsd(path, xsdPath);
 
 			return Load(path, type);
@@ -104,6 +105,7 @@ namespace Shared.Infra
 
 		public static object Load(string path, Type type)
 		{
+			path = InDataPath(path);
 			if (!File.Exists(path))
 			{
 				path = Path.GetFileName(path);
@@ -126,6 +128,12 @@ namespace Shared.Infra
 
 				return returnValue;
 			}
+		}
+
+		/// <summary>A relative path is looked up under DataPath first, where Save puts it; else it stays as given.</summary>
+		private static string InDataPath(string path)
+		{
+			return !Path.IsPathRooted(path) && File.Exists(GlobalSettings.DataPath + path) ? GlobalSettings.DataPath + path : path;
 		}
 
         #endregion

@@ -447,6 +447,8 @@ namespace Fenrinor.Business.Reports
 
             // All four logger kinds copy their sections the same way through ParseArchiveSection.
             // Only the interval logger also records a start date and time.
+            // A logger whose last read failed has no archive; it is reported without sections.
+            if (histLogger.Archive != null)
             foreach (MeterObjectArchiveSection section in histLogger.Archive.Sections)
             {
                 RepArchiveSection repSection = ParseArchiveSection(section);
@@ -465,6 +467,7 @@ namespace Fenrinor.Business.Reports
             repIntLogger.StartDate = intLogger.ReadBeginTime.Date.ToString("dd.MM.yyyy");
             repIntLogger.StartTime = intLogger.ReadBeginTime.ToString("HH:mm:ss");
 
+            if (intLogger.Archive != null)
             foreach (MeterObjectArchiveSection section in intLogger.Archive.Sections)
             {
                 RepArchiveSection repSection = ParseArchiveSection(section);
@@ -481,6 +484,7 @@ namespace Fenrinor.Business.Reports
             String readTime = metroLogger.ReadEndTime.Subtract(metroLogger.ReadBeginTime).TotalSeconds.ToString(System.Globalization.CultureInfo.InvariantCulture);
             repMetroLogger.ReadTime = readTime;
 
+            if (metroLogger.Archive != null)
             foreach (MeterObjectArchiveSection section in metroLogger.Archive.Sections)
             {
                 RepArchiveSection repSection = ParseArchiveSection(section);
@@ -497,6 +501,7 @@ namespace Fenrinor.Business.Reports
             String readTime = logger.ReadEndTime.Subtract(logger.ReadBeginTime).TotalSeconds.ToString(System.Globalization.CultureInfo.InvariantCulture);
             repOperLogger.ReadTime = readTime;
 
+            if (logger.Archive != null)
             foreach (MeterObjectArchiveSection section in logger.Archive.Sections)
             {
                 RepArchiveSection repSection = ParseArchiveSection(section);

@@ -146,18 +146,18 @@ namespace Fenrinor.Tests
                 session.ConnectionStatusChanged += connected => { if (connected) open.Set(); };
                 session.InitSession();
                 Assert.True(open.WaitOne(Wait), "not connected");
-                Thread.Sleep(1500);
+                string log = "";
+                ProgramSession.WaitUntil(() =>
+                {
+                    using (var reader = new StreamReader(new FileStream(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs", "Fenrinor.log"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                    {
+                        log = reader.ReadToEnd();
+                    }
+                    return log.Split('\n').Count(l => l.Contains("[" + id + "] Writing string: /?!")) >= 2;
+                }, "two keep-alive idents in the log", Wait);
                 Assert.True(session.IsConnected);
                 Assert.Empty(errors);
                 session.Disconnect();
-
-                string log;
-                using (var reader = new StreamReader(new FileStream(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs", "Fenrinor.log"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-                {
-                    log = reader.ReadToEnd();
-                }
-                var idents = log.Split('\n').Where(l => l.Contains("[" + id + "] Writing string: /?!")).ToList();
-                Assert.True(idents.Count >= 2, "keep-alive idents logged: " + idents.Count);
                 Assert.Contains("[" + id + "] DataReceived entry, string: /KAM5MT100", log);
             }
             finally

@@ -39,7 +39,7 @@ namespace Fenrinor.Tests
             file.MeterObjectDefinitions.Add(new RepMeterObjectDefinition { Code = "1.8.0", Format = "F6(2)", Unit = "kWh" });
             file.ProgrammingMode.Add(new RepMeterObjectValue { Code = "1.8.0", Value = "12.34" });
 
-            Assert.Equal("001234", SessionFileHandler.ReadValue("1.8.0", file, out string unit));
+            Assert.Equal("0012.34", SessionFileHandler.ReadValue("1.8.0", file, out string unit));
             Assert.Equal("kWh", unit);
             SessionFileHandler.WriteValue("1.8.0", "000005", file);
             Assert.Equal("0.05", file.ProgrammingMode[0].Value);

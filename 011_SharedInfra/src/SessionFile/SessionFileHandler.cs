@@ -124,7 +124,7 @@ namespace Shared.Infra.SessionFile
 
         private static string ConvertTime(string result)
         {
-            string hms = result.Substring(0, 2) + result.Substring(3, 2) + result.Substring(6, 2);
+            string hms = ParseFileDateTime(result, "HH:mm:ss").ToString("HHmmss", CultureInfo.InvariantCulture);
 
             var dst = "0";
             if (result.EndsWith(" DST"))
@@ -137,7 +137,7 @@ namespace Shared.Infra.SessionFile
 
         private static string ConvertDate(string result)
         {
-            string ymd = result.Substring(8, 2) + result.Substring(3, 2) + result.Substring(0, 2);
+            string ymd = ParseFileDateTime(result, "dd-MM-yyyy", "dd.MM.yyyy").ToString("yyMMdd", CultureInfo.InvariantCulture);
 
             var dst = "0";
             if (result.EndsWith(" DST"))
@@ -146,6 +146,17 @@ namespace Shared.Infra.SessionFile
             }
             result = dst + ymd;
             return result;
+        }
+
+        /// <summary>
+        /// The form FormatAsFileDate/FormatAsFileTime write (and the de-DE form) in any culture; else the display form of
+        /// the culture the program runs under, in which the session was saved (en-US "3/9/2024", "12:18:46 PM").
+        /// </summary>
+        private static DateTime ParseFileDateTime(string text, params string[] fileForms)
+        {
+            text = text.Replace(" DST", string.Empty);
+            DateTime value;
+            return DateTime.TryParseExact(text, fileForms, CultureInfo.InvariantCulture, DateTimeStyles.None, out value) ? value : DateTime.Parse(text, CultureInfo.CurrentCulture);
         }
 
         /// <summary>
@@ -265,8 +276,6 @@ namespace Shared.Infra.SessionFile
 
         private static string FormatAsFileFloat(string result, string format)
         {
-            // Here the Offset group holds just the digit, unlike the pattern in
-            // FormatAsDeviceFloat.
             var re = new Regex(@"^F(?<Length>\d{1,2})\((?<Offset>\d{1})\)");
 
             var m = re.Match(format);
@@ -281,10 +290,14 @@ namespace Shared.Infra.SessionFile
             }
 
             // Width 11 values keep their digits with no decimal point inserted; other widths get
-            // one at offset places from the right. With F6(2), "001234" becomes "12.34" and "5"
-            // becomes "0.05".
+            // one at offset places from the right unless they have one. With F6(2), "001234" becomes
+            // "12.34", "5" becomes "0.05" and "0155.00" becomes "155.00".
             result = result.TrimStart(new[] { '0' });
-            if (length != 11)
+            if (result.StartsWith("."))
+            {
+                result = "0" + result;
+            }
+            if (length != 11 && !result.Contains("."))
             {
                 // Padding to offset+1 keeps at least one digit before the point.
                 result = result.PadLeft(offset + 1, '0');
@@ -342,12 +355,11 @@ namespace Shared.Infra.SessionFile
 
         private static string FormatAsDeviceFloat(string result, string format)
         {
-            // Only Length is read from this match, so the different grouping of Offset has no
-            // effect.
-            var re = new Regex(@"^F(?<Length>\d{1,2})\((?<Offset>\d{1}\))");
+            var re = new Regex(@"^F(?<Length>\d{1,2})\((?<Offset>\d{1})\)");
 
             var m = re.Match(format);
             var length = int.Parse(m.Groups["Length"].Captures[0].Value);
+            var offset = int.Parse(m.Groups["Offset"].Captures[0].Value);
 
             var isNegative = false;
             if (result.Contains("-"))
@@ -358,11 +370,14 @@ namespace Shared.Infra.SessionFile
 
             if (length != 11)
             {
-                // Removes the point, so digits must already match the declared offset. With F6(2),
-                // "12.34" becomes "001234".
-                result = result.Replace(".", string.Empty).Replace(",", string.Empty);
-
-                result = result.PadLeft(length, '0');
+                // Length digits with offset of them after the point, as the meter sends them. With
+                // F6(2), "12.34" becomes "0012.34" and "5" becomes "0005.00".
+                var parts = result.Replace(",", ".").Split('.');
+                result = parts[0].PadLeft(length - offset, '0');
+                if (offset > 0)
+                {
+                    result += "." + (parts.Length > 1 ? parts[1] : string.Empty).PadRight(offset, '0');
+                }
             }
             else
             {

@@ -230,8 +230,8 @@ namespace Fenrinor.UI.UserControls
                 }
             };
             panel.Items.Add(rpge);
-            // A node without children still gets an empty group.
-            if (node.Nodes.Count <= 0) return;
+            // A node without children gets a button for its own values (none: an empty group).
+            if (node.Nodes.Count <= 0) { DrawChildMfNode(node, rpge); return; }
 
             foreach (MeterFunctionTreeNode mfNode in node.Nodes)
             {
