@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Fenrinor.Business.UserSession;
 using Fenrinor.UI;
 using Fenrinor.UI.UserControls;
 using Shared.Infra;
@@ -65,6 +67,30 @@ namespace Fenrinor.Tests
                 Assert.Equal("de-DE", program.Form.UserLogin.Language);
                 program.Form.UserLogin.ChangeLanguage("en-US");
                 program.Form.UserLogin.Logout();
+            }
+        }
+    
+
+        [Fact]
+        public void WrongModeCPasswordIsAskedForAgainAndTheNextReadUsesIt()
+        {
+            string folder = TestData.NewFolder();
+            TestData.Start(folder);
+            new UserMeterPasswordSettings().SetProperty("admin", new Dictionary<string, string> { { "ModeCPassword", "99999999" } });
+            GlobalSettings.UTUserSettings.Save();
+            using (var program = new ProgramSession(folder: folder))
+            {
+                string asked = null;
+                program.Form.AskPassword = prompt => asked = prompt == null ? null : "00000000";
+                var values = program.Form.Session.MeterFunctionTree.Nodes.SelectMany(g => g.Nodes).Single(n => n.Name == "Energy registers").MeterObjectValues;
+                Control panel = null;
+                program.Run(() => program.Form.ShowDataControl(panel = program.Form.Factory.CreateDataControl(values, false)));
+                program.Run(() => ((Button)panel.Controls.Find("btnRead", true).Single()).PerformClick());
+                ProgramSession.WaitUntil(() => asked != null, "mode C password asked");
+                ProgramSession.WaitUntil(() => program.Run(() => panel.Controls.Find("btnRead", true).Single().Enabled), "read ended");
+                System.Threading.Thread.Sleep(1000); // the break that ends the refused session
+                program.Run(() => ((Button)panel.Controls.Find("btnRead", true).Single()).PerformClick());
+                ProgramSession.WaitUntil(() => values.All(v => v.State == UTEnums.MeterObjectValueStates.read), "values read");
             }
         }
     }
