@@ -38,6 +38,7 @@ namespace Fenrinor.Business.UserSession
 		{
 			User = null;
 			Language = string.Empty;
+			m_NewLanguage = string.Empty;
 		}
 
 		private void OnUserLoginStatusChanged(UserLoginStatus status)

@@ -28,6 +28,8 @@ namespace Fenrinor.UI
         private readonly Panel dataPanel = new Panel { Dock = DockStyle.Fill };
         private readonly ToolStripMenuItem menuConnect, menuDisconnect, menuReports, menuLanguage;
         private Control overlay;
+        private bool closed;
+        private readonly object closing = new object();
 
         /// <summary>The wait message, meter type chooser or tree message shown over the panels, if any.</summary>
         public Control Overlay => overlay;
@@ -106,6 +108,7 @@ namespace Fenrinor.UI
 
         protected override void OnFormClosed(FormClosedEventArgs e)
         {
+            lock (closing) closed = true;
             MeterFunctionTreeFactory.Instance.OnMeterFunctionTreeBuild -= TreeBuilt;
             Session?.Disconnect();
             base.OnFormClosed(e);
@@ -118,9 +121,15 @@ namespace Fenrinor.UI
             menuDisconnect.Enabled = connected;
         }
 
+        /// <summary>Runs an action of the session's events on the window's thread; none after the window closed.</summary>
+        private void Post(Action action)
+        {
+            lock (closing) if (!closed) BeginInvoke(action);
+        }
+
         private void ShowError(string description, string caption)
         {
-            BeginInvoke((Action)(() => ShowMessage(description, caption)));
+            Post(() => ShowMessage(description, caption));
         }
 
         private void ShowOverlay(Control control)
@@ -165,24 +174,31 @@ namespace Fenrinor.UI
                 if (dialog.ShowDialog(this) == DialogResult.OK)
                 {
                     new UserMeterPasswordSettings().SetProperty(UserLogin.User.userName, new Dictionary<string, string>(MeterObjectValueFactory.Instance.CustomPasswords));
+                    GlobalSettings.UTUserSettings.Save();
                 }
             }
         }
 
         /// <summary>
         /// Builds the user's connection stack, connects and discovers the meter; the function tree follows.
+        /// The previous session's tree, panel factory and panel are dropped first.
         /// </summary>
         public void Connect()
         {
             Session?.Disconnect();
+            Factory = null;
+            CurrentDataControl?.Dispose();
+            CurrentDataControl = null;
+            FunctionGroup.MeterFunctionTree = new MeterFunctionTree();
+            FunctionGroup.Enabled = false;
             Session = new MeterSession { UserSession = UserLogin };
-            Session.ConnectionStatusChanged += connected => BeginInvoke((Action)(() => { ShowConnected(connected); if (connected) Discover(); }));
+            Session.ConnectionStatusChanged += connected => Post(() => { ShowConnected(connected); if (connected) Discover(); });
             Session.ConnectionError += e => ShowError(ErrorText.GetStringByID(e.ID, e.Args), Caption("Error"));
             Session.ConnectionForcedDisconnectError += e => ShowError(ErrorText.GetStringByID(e.ID, e.Args), Caption("Error"));
-            Session.ModeCPasswordIncorrectActionFinished += () => BeginInvoke((Action)AskModeCPassword);
-            Session.StartReadingBillingData += () => BeginInvoke((Action)(() => menu.Enabled = false));
-            Session.FinishReadingBillingData += () => BeginInvoke((Action)(() => menu.Enabled = true));
-            Session.DataChanged += () => BeginInvoke((Action)FunctionGroup.UpdateMeterFunctionTree);
+            Session.ModeCPasswordIncorrectActionFinished += () => Post(AskModeCPassword);
+            Session.StartReadingBillingData += () => Post(() => menu.Enabled = false);
+            Session.FinishReadingBillingData += () => Post(() => menu.Enabled = true);
+            Session.DataChanged += () => Post(FunctionGroup.UpdateMeterFunctionTree);
             DaylightSavingTimeHelper.Reset();
             DaylightSavingTimeHelper.ReadDSTBitFromDevice();
             MeterFunctionTreeFactory.Instance.Cache.Clear();
@@ -200,8 +216,8 @@ namespace Fenrinor.UI
         {
             ShowOverlay(new GenericWaitDialog(TextDetectingMeterMessage.DetectMeter));
             var discovery = new MeterDiscovery(Session.CommunicationInterface);
-            discovery.OnSuccessMeterDiscovery += (s, e) => BeginInvoke((Action)(() => MeterTypesFound(e.MeterTypes)));
-            discovery.OnErrorMeterDiscovery += (s, e) => BeginInvoke((Action)(() => { HideOverlay(); ShowMessage(e.ErrorMessage, Caption("Error")); }));
+            discovery.OnSuccessMeterDiscovery += (s, e) => Post(() => MeterTypesFound(e.MeterTypes));
+            discovery.OnErrorMeterDiscovery += (s, e) => Post(() => { HideOverlay(); ShowMessage(e.ErrorMessage, Caption("Error")); });
             discovery.DiscoverMeter();
         }
 
@@ -233,15 +249,16 @@ namespace Fenrinor.UI
 
         private void TreeBuilt(MeterFunctionTree tree)
         {
-            BeginInvoke((Action)(() =>
+            Post(() =>
             {
                 HideOverlay();
                 Session.MeterFunctionTree = tree;
                 FunctionGroup.MeterFunctionTree = tree;
+                FunctionGroup.Enabled = true;
                 Factory = new DataControlFactory(Session);
                 Factory.ShowErrorWindow += ShowError;
                 ShowSelectedParameters();
-            }));
+            });
         }
 
         private List<MeterObjectValue> AllValues()
@@ -293,13 +310,21 @@ namespace Fenrinor.UI
             generator.CreateReport();
         }
 
-        /// <summary>Puts the values of a saved session into the tree and the panel shown.</summary>
+        /// <summary>Puts the values of a saved session into the tree and the panel shown; the values refused are named.</summary>
         public void ImportSession(string path)
         {
-            var reporter = new Reporter();
-            reporter.Load(path);
-            FunctionGroup.SetValues(reporter.MeterFile, false, Session != null && Session.IsConnected);
-            (CurrentDataControl as KeyValueDataControl)?.InvalidateUi();
+            try
+            {
+                var reporter = new Reporter();
+                reporter.Load(path);
+                var refused = FunctionGroup.SetValues(reporter.MeterFile, false, Session != null && Session.IsConnected);
+                (CurrentDataControl as KeyValueDataControl)?.InvalidateUi();
+                if (refused.Count > 0) ShowMessage(Caption("ImportRefused") + Environment.NewLine + string.Join(Environment.NewLine, refused.Select(v => v.Code + " " + v.Name)), Caption("Error"));
+            }
+            catch (Exception ex)
+            {
+                ShowMessage(ex.Message, Caption("Error"));
+            }
         }
 
         public void SelectParameters()

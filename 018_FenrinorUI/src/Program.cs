@@ -15,9 +15,9 @@ namespace Fenrinor.UI
         {
             Start(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Fenrinor"));
             Application.EnableVisualStyles();
-            var userLogin = new UserLogin();
             while (true)
             {
+                var userLogin = new UserLogin();
                 using (var login = new LoginForm(userLogin))
                 {
                     if (login.ShowDialog() != DialogResult.OK) return;
@@ -41,7 +41,8 @@ namespace Fenrinor.UI
 
         /// <summary>
         /// Sets the paths of GlobalSettings, loads the settings (defaults where a file is missing)
-        /// and configures logging from the file beside the exe.
+        /// and configures logging from the file beside the exe;
+        /// a missing UTSettings.xml is written with its defaults.
         /// </summary>
         public static void Start(string dataFolder)
         {
@@ -55,7 +56,9 @@ namespace Fenrinor.UI
             GlobalSettings.XsdLocation = Path.Combine(exeFolder, "Reports", "Session.xsd");
             GlobalSettings.MeterDatabaseLocation = Path.Combine(exeFolder, "Databases", "Fenrinor-Meter-Database.sqlite");
 
-            GlobalSettings.UTSettings = UTSerializer.Load(Path.Combine(dataFolder, GlobalSettings.UTSettingsFileName), typeof(UTSettings)) as UTSettings ?? new UTSettings();
+            string settingsFile = Path.Combine(dataFolder, GlobalSettings.UTSettingsFileName);
+            if (!File.Exists(settingsFile)) UTSerializer.Save(settingsFile, new UTSettings());
+            GlobalSettings.UTSettings = UTSerializer.Load(settingsFile, typeof(UTSettings)) as UTSettings ?? new UTSettings();
             GlobalSettings.UTUserSettings = new UTUserSettings();
         }
     }

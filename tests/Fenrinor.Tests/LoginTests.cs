@@ -46,5 +46,19 @@ namespace Fenrinor.Tests
             login.ChangeLanguage("en-US");
             login.Logout();
         }
+
+        [Fact]
+        public void LanguageChangeIsStoredOnlyForTheUserWhoMadeIt()
+        {
+            TestData.Start();
+            var login = new UserLogin();
+            Assert.True(login.Login("user", "user"));
+            login.ChangeLanguage("de-DE");
+            login.Logout();
+            Assert.True(login.Login("guest", "guest"));
+            login.Logout();
+            Assert.True(login.Login("guest", "guest"));
+            Assert.Equal("en-US", login.Language);
+        }
     }
 }

@@ -6,6 +6,7 @@ using Fenrinor.Business.UserSession;
 using Fenrinor.UI;
 using Fenrinor.UI.UserControls;
 using Shared.Infra;
+using Shared.MeterDatabase;
 using Xunit;
 
 namespace Fenrinor.Tests
@@ -25,6 +26,51 @@ namespace Fenrinor.Tests
             }
         }
     
+
+        [Fact]
+        public void ConnectDropsThePreviousSessionsTreeFactoryAndPanel()
+        {
+            using (var program = new ProgramSession())
+            {
+                var values = program.Form.Session.MeterFunctionTree.Nodes.SelectMany(g => g.Nodes).Single(n => n.Name == "Energy registers").MeterObjectValues;
+                program.Run(() => program.Form.ShowDataControl(program.Form.Factory.CreateDataControl(values, false)));
+                program.Run(() => program.Form.Session.Disconnect());
+                program.Run(() => program.Form.Connect());
+                ProgramSession.WaitUntil(() => program.Form.Overlay is MeterTypeControl, "meter type chooser");
+                Assert.Null(program.Form.Factory);
+                Assert.Null(program.Form.CurrentDataControl);
+                Assert.Empty(program.Form.FunctionGroup.MeterFunctionTree.Nodes);
+                Assert.False(program.Run(() => program.Form.FunctionGroup.Enabled));
+                var type = SQLiteUnitOfWork.Instance.MeterTypeRepository.GetAll().Single(t => t.mtDescription == "MT100");
+                program.Run(() => program.Form.SelectMeterType(type));
+                ProgramSession.WaitUntil(() => program.Form.Factory != null, "function tree");
+                Assert.True(program.Run(() => program.Form.FunctionGroup.Enabled));
+            }
+        }
+
+        [Fact]
+        public void CustomMeterPasswordEnteredInTheSettingsDialogIsSavedForTheUser()
+        {
+            using (var program = new ProgramSession(connect: false))
+            {
+                program.Form.BeginInvoke((System.Action)program.Form.EditConnectionSettings);
+                ConnectionSettingsForm dialog = null;
+                ProgramSession.WaitUntil(() => (dialog = program.Run(() => Application.OpenForms.OfType<ConnectionSettingsForm>().FirstOrDefault())) != null, "settings dialog");
+                program.Run(() =>
+                {
+                    dialog.SelectStack(dialog.Settings.AvailableConnectionStacks.Single(s => s.csName == "Ethernet"));
+                    dialog.SelectLayer(dialog.Settings.SelectedStack.ConnectionLayer.Single(l => l.clType == "GSM5i1107"));
+                    var box = dialog.LayerControl.Controls.Find("txtModeCPassword", true).Single();
+                    box.Focus();
+                    box.Text = "12121212";
+                    ((Button)dialog.AcceptButton).PerformClick();
+                });
+                ProgramSession.WaitUntil(() => program.Run(() => dialog.IsDisposed), "settings dialog closed");
+                Assert.DoesNotContain("12121212", File.ReadAllText(GlobalSettings.UTUserSettingsFullPath));
+                GlobalSettings.UTUserSettings.Load();
+                Assert.Equal("12121212", new UserMeterPasswordSettings().GetProperty("admin")["ModeCPassword"]);
+            }
+        }
 
         [Fact]
         public void StackAndFileChosenInTheSettingsDialogAreUsedAtTheNextConnect()

@@ -64,7 +64,7 @@ namespace Fenrinor.UI.UserControls
             // also share image updates.
             foreach (MeterFunctionTreeNode mfParentNode in MeterFunctionTree.Nodes)
             {
-                foreach (MeterFunctionTreeNode mfChildNode in mfParentNode.Nodes)
+                foreach (MeterFunctionTreeNode mfChildNode in FunctionNodes(mfParentNode))
                 {
                     mfChildNode.UpdateStatus();
                     foreach (RadItem fItem in functionTree.Items)
@@ -89,7 +89,7 @@ namespace Fenrinor.UI.UserControls
         }
 
         /// <summary>
-        /// Only second-level nodes are updated. With isImportForCurrentMenu a button must already
+        /// Only function nodes with a button are updated. With isImportForCurrentMenu a button must already
         /// be selected, and only nodes whose caption matches it are updated. Values are returned in
         /// tree order.
         /// </summary>
@@ -98,7 +98,7 @@ namespace Fenrinor.UI.UserControls
             var meterObjectValues = new List<MeterObjectValue>();
             foreach (MeterFunctionTreeNode p in MeterFunctionTree.Nodes)
             {
-                foreach (MeterFunctionTreeNode c in p.Nodes)
+                foreach (MeterFunctionTreeNode c in FunctionNodes(p))
                 {
                     if (isImportForCurrentMenu)
                     {
@@ -115,6 +115,14 @@ namespace Fenrinor.UI.UserControls
             }
             functionTree.Invalidate();
             return meterObjectValues;
+        }
+
+        /// <summary>
+        /// The nodes that have a button: the children of a group, or a top-level function without children (DrawMfNode).
+        /// </summary>
+        private static List<MeterFunctionTreeNode> FunctionNodes(MeterFunctionTreeNode node)
+        {
+            return node.Nodes.Count > 0 ? node.Nodes : new List<MeterFunctionTreeNode> { node };
         }
 
         public void AddOrUpdateUserParameterList(List<MeterObjectValue> movs)
