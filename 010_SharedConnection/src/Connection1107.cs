@@ -611,10 +611,10 @@ namespace Shared.Connection
                 Logger.Info("writing 1107 ident for keep alive");
                 string deviceAddress = GetDeviceAddress();
                 string ident = "/?" + deviceAddress + "!\r\n";
-                LowerLayer.WriteText(ident);
-                // If the ident gets no answer within m_TimeOut1107Request, the time-out timer
-                // below counts a retry.
+                // Armed before the write, as the File layer answers inside it: if the ident gets no
+                // answer within m_TimeOut1107Request, the time-out timer below counts a retry.
                 m_KeepAliveTimeOutTimer.Change(m_TimeOut1107Request, 0);
+                LowerLayer.WriteText(ident);
             }
 
             SetKeepAliveTimer();

@@ -166,6 +166,34 @@ namespace Fenrinor.Tests
             }
         }
 
+        /// <summary>
+        /// The File layer answers the keep-alive ident inside the write; a Read after some idle keep-alive periods completes.
+        /// </summary>
+        [Fact]
+        public void FileStackReadsAfterTheIdleSessionWasKeptAlive()
+        {
+            TestData.Start();
+            var errors = new List<string>();
+            var session = Session(1, errors, (LayerType.GSM5i1107, "TimeOut_KeepAlive", "300"));
+            var open = new ManualResetEvent(false);
+            var finished = new ManualResetEvent(false);
+            var result = ReadOrWriteResult.NotUsed;
+            session.ConnectionStatusChanged += connected => { if (connected) open.Set(); };
+            session.InitSession();
+            Assert.True(open.WaitOne(Wait), "not connected");
+            Thread.Sleep(1000);
+            session.CommunicationInterface.ReadOrWriteFinished += r => { result = r; finished.Set(); };
+            foreach (var code in new[] { "1.8.0", "2.8.0" })
+            {
+                finished.Reset();
+                session.CommunicationInterface.Read("R5", code, new string[0], "", code == "2.8.0");
+                Assert.True(finished.WaitOne(Wait), "the read of " + code + " did not finish");
+                Assert.Equal(ReadOrWriteResult.Ok, result);
+            }
+            Assert.Empty(errors);
+            session.Disconnect();
+        }
+
         [Fact]
         public void ConnectWithNothingListeningRaisesConnectionErrorAndLeavesTheSessionClosed()
         {
