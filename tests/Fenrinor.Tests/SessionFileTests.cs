@@ -149,7 +149,8 @@ namespace Fenrinor.Tests
 
         /// <summary>
         /// The user saves the session read from the meter, points the File stack at it and connects again: the program
-        /// discovers the meter from the file and reads the same values from it; a value written is saved into the file.
+        /// discovers the meter from the file and reads the same values from it (date and time too); a value written is
+        /// saved into the file.
         /// </summary>
         [Theory]
         [InlineData("admin")]
@@ -159,7 +160,7 @@ namespace Fenrinor.Tests
             using (var program = new ProgramSession(user))
             {
                 string path = Path.Combine(TestData.NewFolder(), "session.xml");
-                var read = ReadAndSave(program, path);
+                var read = ReadAndSave(program, path, Codes.Concat(new[] { "0.9.3" }).ToArray());
                 var settings = new UserConnectionSettings();
                 settings.SelectedStack = settings.AvailableConnectionStacks.Single(s => s.csName == "File");
                 settings.SetProperty("FileLocation", path, LayerType.File);
@@ -170,7 +171,7 @@ namespace Fenrinor.Tests
                 var type = Shared.MeterDatabase.SQLiteUnitOfWork.Instance.MeterTypeRepository.GetAll().Single(t => t.mtDescription == "MT100");
                 program.Run(() => program.Form.SelectMeterType(type));
                 ProgramSession.WaitUntil(() => program.Form.Session.MeterFunctionTree != null, "function tree");
-                var codes = new[] { "C.1.0", "1.8.0", "1.35.0", "0.9.1", "0.9.2", "0.4.2" };
+                var codes = new[] { "C.1.0", "1.8.0", "1.35.0", "0.9.1", "0.9.2", "0.9.3", "0.4.2" };
                 var replay = ReadAndSave(program, Path.Combine(TestData.NewFolder(), "replay.xml"), codes.Concat(new[] { "BD.0.0" }).ToArray());
                 foreach (var code in codes)
                 {

@@ -96,8 +96,8 @@ namespace Shared.Infra.SessionFile
                 if (meterObjectValue.Code == code)
                 {
                     result = meterObjectValue.Value;
-                    // Dates and times are stored in display form and turned into the compact
-                    // DST-prefixed form before padding.
+                    // Dates, times and date-times are stored in display form and turned into the
+                    // compact form (DST-prefixed for dates and times) before padding.
                     switch (format)
                     {
                         case ("DS7"):
@@ -105,6 +105,9 @@ namespace Shared.Infra.SessionFile
                             break;
                         case ("TS7"):
                             result = ConvertTime(result);
+                            break;
+                        case ("DS13"):
+                            result = ParseFileDateTime(result, "yyMMddHHmmss").ToString("yyMMddHHmmss", CultureInfo.InvariantCulture);
                             break;
                     }
                     found = true;
@@ -156,7 +159,7 @@ namespace Shared.Infra.SessionFile
         {
             text = text.Replace(" DST", string.Empty);
             DateTime value;
-            return DateTime.TryParseExact(text, fileForms, CultureInfo.InvariantCulture, DateTimeStyles.None, out value) ? value : DateTime.Parse(text, CultureInfo.CurrentCulture);
+            return DateTime.TryParseExact(text, fileForms, CultureInfo.InvariantCulture, DateTimeStyles.None, out value) ? value : DateTime.Parse(text, LocalizationManager.Instance.SystemCulture);
         }
 
         /// <summary>
