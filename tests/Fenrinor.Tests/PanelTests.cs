@@ -99,9 +99,12 @@ namespace Fenrinor.Tests
                     Assert.False(Find<Button>(form, "btnOk").Enabled);
                     Find<NumericTextbox>(form, "txtNewValue").Text = "200";
                 });
+                // Display mode is an enumeration: its texts are offered, and the key of the one chosen is written.
+                Edit(p, grid, Item(values, "C.51.0"), "Value", form => Find<ComboBox>(form, "cbNewValue").SelectedItem = "Extended");
                 WriteAll(p, panel, values);
                 Assert.Equal("0120.00*kW", p.Server.Data.Values["1.35.0"]);
                 Assert.Equal("0200", p.Server.Data.Values["0.4.2"]);
+                Assert.Equal("2", p.Server.Data.Values["C.51.0"]);
 
                 panel = Show(p, "Identification");
                 grid = Find<RadGridView>(panel, "radGridView1");

@@ -918,12 +918,14 @@ namespace Fenrinor.UI.DataControls {
                     OnShowErrorWindow(TextMainForm.TypeNotSupported, TextMainForm.Error);
                     break;
 
+                // A number with an enumeration has no parsed format; its texts are chosen in the
+                // text dialog, as for a text value.
                 case UTEnums.MoTypes.FloatingPoint:
-                    def = new DataEditFixedPointForm(mov);
+                    def = mov.Enumeration != null ? (DataEditForm)new DataEditStringForm(mov, true) : new DataEditFixedPointForm(mov);
                     break;
 
                 case UTEnums.MoTypes.Integer:
-                    def = new DataEditIntForm(mov);
+                    def = mov.Enumeration != null ? (DataEditForm)new DataEditStringForm(mov, true) : new DataEditIntForm(mov);
                     break;
 
                 case UTEnums.MoTypes.String:

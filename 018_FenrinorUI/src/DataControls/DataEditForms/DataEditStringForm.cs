@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using Shared.Business.Connection;
 using Shared.Infra;
@@ -8,7 +9,9 @@ namespace Fenrinor.UI.DataControls.DataEditForms
 {
     /// <summary>
     /// Edits a text value. With showText false (passwords) the typed characters are hidden. A text
-    /// longer than the value's format allows is refused.
+    /// longer than the value's format allows is refused. A value with an enumeration has no parsed
+    /// format: its texts in the current language are offered in a list instead, and SetValue
+    /// writes the key of the text chosen.
     /// </summary>
     public class DataEditStringForm : DataEditForm
     {
@@ -18,6 +21,7 @@ namespace Fenrinor.UI.DataControls.DataEditForms
         private TextBox tbOldVal;
         private Label lblNewValue;
         private TextBox txtNewValue;
+        private ComboBox cbNewValue;
 
         public DataEditStringForm(MeterObjectValue mov, bool showText)
         {
@@ -29,6 +33,12 @@ namespace Fenrinor.UI.DataControls.DataEditForms
             txtNewValue.UseSystemPasswordChar = !showText;
             if (mov.FormatInfo != null && mov.FormatInfo.IsValid && mov.FormatInfo.Length > 0)
                 txtNewValue.MaxLength = mov.FormatInfo.Length;
+            if (mov.Enumeration != null)
+            {
+                cbNewValue.Items.AddRange(mov.Enumeration.Values.ToArray<object>());
+                cbNewValue.Visible = true;
+                txtNewValue.Visible = false;
+            }
 
             translate(this, EventArgs.Empty);
             LocalizationManager.Instance.LanguageChanged += new EventHandler(translate);
@@ -43,7 +53,13 @@ namespace Fenrinor.UI.DataControls.DataEditForms
         private bool ValueValid()
         {
             FormatInfo format = MeterObjectValue.FormatInfo;
-            return format == null || (format.IsValid && txtNewValue.Text.Length <= format.Length);
+            return format == null || (format.IsValid && (MeterObjectValue.Enumeration != null
+                ? MeterObjectValue.Enumeration.ContainsValue(txtNewValue.Text) : txtNewValue.Text.Length <= format.Length));
+        }
+
+        private void cbNewValue_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            txtNewValue.Text = (string)cbNewValue.SelectedItem;
         }
 
         private void txtNewValue_TextChanged(object sender, EventArgs e)
@@ -75,6 +91,7 @@ namespace Fenrinor.UI.DataControls.DataEditForms
             this.tbOldVal = new System.Windows.Forms.TextBox();
             this.lblNewValue = new System.Windows.Forms.Label();
             this.txtNewValue = new System.Windows.Forms.TextBox();
+            this.cbNewValue = new System.Windows.Forms.ComboBox();
             this.grpbxEditValue.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -84,6 +101,7 @@ namespace Fenrinor.UI.DataControls.DataEditForms
             this.grpbxEditValue.Controls.Add(this.tbOldVal);
             this.grpbxEditValue.Controls.Add(this.lblNewValue);
             this.grpbxEditValue.Controls.Add(this.txtNewValue);
+            this.grpbxEditValue.Controls.Add(this.cbNewValue);
             this.grpbxEditValue.Location = new System.Drawing.Point(12, 117);
             this.grpbxEditValue.Name = "grpbxEditValue";
             this.grpbxEditValue.Size = new System.Drawing.Size(257, 153);
@@ -117,6 +135,16 @@ namespace Fenrinor.UI.DataControls.DataEditForms
             this.txtNewValue.Size = new System.Drawing.Size(242, 20);
             this.txtNewValue.TabIndex = 0;
             this.txtNewValue.TextChanged += new System.EventHandler(this.txtNewValue_TextChanged);
+            // 
+            // cbNewValue
+            // 
+            this.cbNewValue.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.cbNewValue.Location = new System.Drawing.Point(9, 79);
+            this.cbNewValue.Name = "cbNewValue";
+            this.cbNewValue.Size = new System.Drawing.Size(242, 21);
+            this.cbNewValue.TabIndex = 1;
+            this.cbNewValue.Visible = false;
+            this.cbNewValue.SelectedIndexChanged += new System.EventHandler(this.cbNewValue_SelectedIndexChanged);
             // 
             // DataEditStringForm
             // 
