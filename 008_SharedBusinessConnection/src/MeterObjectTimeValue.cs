@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Shared.Connection;
 using Shared.Infra;
 using Shared.Infra.SessionFile;
@@ -128,10 +129,16 @@ namespace Shared.Business.Connection
 
         /// <summary>
         /// Accepts six digits HHmmss or seven digits with a leading character that is skipped; any
-        /// other length or a parse failure returns false.
+        /// other length or a parse failure returns false. The en-US display form of a session file
+        /// ("12:18:46 PM", " DST" after it) is first turned into the 24-hour form.
         /// </summary>
         private bool DoSetValue(string time)
         {
+            DateTime display;
+            if (DateTime.TryParseExact(time.Replace(" DST", string.Empty), "h:mm:ss tt", CultureInfo.InvariantCulture, DateTimeStyles.None, out display))
+            {
+                time = display.ToString("HH:mm:ss", CultureInfo.InvariantCulture) + (time.EndsWith(" DST") ? " DST" : string.Empty);
+            }
             time = UTUtils.SimplifyDateTime(time);
             int index;
 

@@ -121,18 +121,20 @@ namespace Fenrinor.Tests
 
         /// <summary>
         /// Connected, the import is online: the values the user may write take the saved values and wait to be written,
-        /// the read-only ones are left as they are.
+        /// the read-only ones are left as they are. The en-US user's file holds the time as "12:18:46 PM".
         /// </summary>
-        [Fact]
-        public void SavedSessionIsImportedIntoTheTreeOfANewConnection()
+        [Theory]
+        [InlineData("admin")]
+        [InlineData("user")]
+        public void SavedSessionIsImportedIntoTheTreeOfANewConnection(string user)
         {
             string path = Path.Combine(TestData.NewFolder(), "session.xml");
             Dictionary<string, string> read;
-            using (var program = new ProgramSession("user"))
+            using (var program = new ProgramSession(user))
             {
                 read = ReadAndSave(program, path);
             }
-            using (var program = new ProgramSession("user"))
+            using (var program = new ProgramSession(user))
             {
                 var values = Values(program.Form.Session).Where(v => Codes.Contains(v.Code)).ToDictionary(v => v.Code);
                 program.Run(() => program.Form.ImportSession(path));
