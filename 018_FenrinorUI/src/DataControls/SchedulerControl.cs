@@ -392,7 +392,7 @@ namespace Fenrinor.UI.DataControls
             dtpStartTime = new DateTimePicker { Name = "dtpStartTime", Location = new System.Drawing.Point(170, 95), Width = 150, Format = DateTimePickerFormat.Custom, CustomFormat = "HH:mm", ShowUpDown = true };
             lblInterval = new Label { Name = "lblInterval", Location = new System.Drawing.Point(10, 128), Width = 150 };
             cbInterval = new ComboBox { Name = "cbInterval", Location = new System.Drawing.Point(170, 125), Width = 150, DropDownStyle = ComboBoxStyle.DropDownList };
-            nudOtherDays = new NumericUpDown { Name = "nudOtherDays", Location = new System.Drawing.Point(330, 125), Width = 60, Minimum = 1, Maximum = 99999 / StepsPerDay };
+            nudOtherDays = new NumericUpDown { Name = "nudOtherDays", Location = new System.Drawing.Point(330, 125), Width = 60, Minimum = 0, Maximum = 99999 / StepsPerDay };
             lblDays = new Label { Name = "lblDays", Location = new System.Drawing.Point(395, 128), AutoSize = true };
             lblRecallWindow = new Label { Name = "lblRecallWindow", Location = new System.Drawing.Point(10, 158), Width = 150 };
             dtpRecallWindow = new DateTimePicker { Name = "dtpRecallWindow", Location = new System.Drawing.Point(170, 155), Width = 150, Format = DateTimePickerFormat.Custom, CustomFormat = "HH:mm", ShowUpDown = true };
