@@ -77,6 +77,7 @@ namespace Fenrinor.Business.Connection
         private string language;
         private string meterType;
         private string userGroupName;
+        private readonly object buildLock = new object();
 
         MeterFunctionTreeFactory()
         {
@@ -90,14 +91,26 @@ namespace Fenrinor.Business.Connection
 
         public void CreateMeterFunctionTree(string language, string meterType, string userGroupName)
         {
-            // The arguments are kept in fields for the thread; a second call before the first
-            // finishes replaces them.
-            this.language = language;
-            this.meterType = meterType;
-            this.userGroupName = userGroupName;
-            // The tree is built on a new thread, so the event fires on that thread and argument
+            if (string.IsNullOrEmpty(language))
+                throw new ArgumentException("Argument must be conform ISO-639 and ISO-3166", "language");
+            if (String.IsNullOrEmpty(meterType))
+                throw new ArgumentException("Argument may not be null or empty", "meterType");
+            if (String.IsNullOrEmpty(userGroupName))
+                throw new ArgumentException("Argument may not be null or empty", "userGroupName");
+            // The arguments are copied into the fields by the thread while it holds the build
+            // lock, so builds run one at a time, each with its own arguments.
+            // The tree is built on a new thread, so the event fires on that thread and data
             // errors are thrown there, not to the caller.
-            System.Threading.Thread thread = new System.Threading.Thread(CreateMeterFunctionTree);
+            System.Threading.Thread thread = new System.Threading.Thread(() =>
+            {
+                lock (buildLock)
+                {
+                    this.language = language;
+                    this.meterType = meterType;
+                    this.userGroupName = userGroupName;
+                    CreateMeterFunctionTree();
+                }
+            });
             thread.Name = "CreateMeterFunctionTreeThread";
             thread.Start();
         }
