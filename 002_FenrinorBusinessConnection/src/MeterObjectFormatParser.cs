@@ -70,9 +70,12 @@ namespace Fenrinor.Business.Connection
                     try
                     {
                         result.Length = int.Parse(match.Groups["Length"].Captures[0].Value);
-                        // Without a bracketed offset the group has no captures and indexing it
-                        // throws, so "F6" ends up in the catch and becomes read-only.
-                        result.FixedPointOffset = Int32.Parse(match.Groups["Offset"].Captures[0].Value);
+                        // Without a bracketed offset the group has no captures, so the offset
+                        // keeps its default value.
+                        if (match.Groups["Offset"].Captures.Count > 0)
+                        {
+                            result.FixedPointOffset = Int32.Parse(match.Groups["Offset"].Captures[0].Value);
+                        }
                     }
                     catch
                     {
