@@ -250,9 +250,9 @@ namespace Fenrinor.Business.Connection
                 }
                 else
                 {
-                    // Variable length allows up to Length digits but no leading zero. So "0"
-                    // itself fails, as does "-05".
-                    validated = (value.Length <= this.FormatInfo.Length) && !value.StartsWith("0");
+                    // Variable length allows up to Length digits but no leading zero. A lone "0"
+                    // passes, but "-05" fails.
+                    validated = (value.Length <= this.FormatInfo.Length) && !(value.Length > 1 && value.StartsWith("0"));
                 }
             }
 
