@@ -22,6 +22,8 @@ namespace Fenrinor.Business.Connection
         private const string TimeCode = "0.9.1";
         private const string DateCode = "0.9.2";
 
+        private bool appendToArchive;
+
         public MeterObjectLoggerHistoricalValue(string meterType, string userGroup)
         {
             archive = new MeterObjectArchive();
@@ -50,9 +52,9 @@ namespace Fenrinor.Business.Connection
 
         public override void Parse(UtDatamessage message)
         {
-            // Each message replaces the archive, so parsing a list keeps only the last message's
-            // contents.
-            archive = new MeterObjectArchive();
+            // Each single message replaces the archive; when parsing a list, sections are appended.
+            if (!appendToArchive || archive == null)
+                archive = new MeterObjectArchive();
             MeterObjectArchiveSection currentSection = null;
             if (!CheckErrorInMessage(message))
             {
@@ -110,9 +112,18 @@ namespace Fenrinor.Business.Connection
 
         public void Parse(List<UtDatamessage> list)
         {
-            foreach (UtDatamessage listo in list)
+            archive = new MeterObjectArchive();
+            appendToArchive = true;
+            try
             {
-                Parse(listo);
+                foreach (UtDatamessage listo in list)
+                {
+                    Parse(listo);
+                }
+            }
+            finally
+            {
+                appendToArchive = false;
             }
         }
 
@@ -123,7 +134,9 @@ namespace Fenrinor.Business.Connection
             foreach (UtDataSet startsWith in message.GetDataSets())
             {
                 // Only the first error reported while the state is not Error raises OnReadError;
-                // later ER data sets in the same message are ignored.
+                // later ER data sets only mark the message as an error.
+                if (startsWith.Value.StartsWith("ER"))
+                    result = true;
                 if (startsWith.Value.StartsWith("ER") && State != MeterObjectValueStates.Error)
                 {
                     State = MeterObjectValueStates.Error;
