@@ -263,13 +263,11 @@ namespace Fenrinor.Business.Connection
 			
 			System.Data.DataView dv = null;
 			
-			if(archive!=null && archive.Sections.Count > 0){
-				if(this.ErrorInMessage){
-					this. ErrorInMessage = false;
-				}else{
-					BuildArchiveDataSet();
-					dv = dataSet.Tables[0].DefaultView;
-				}
+			if(this.ErrorInMessage){
+				this. ErrorInMessage = false;
+			}else if(archive!=null && archive.Sections.Count > 0){
+				BuildArchiveDataSet();
+				dv = dataSet.Tables[0].DefaultView;
 			}
 			return dv;
 		}
