@@ -116,6 +116,7 @@ namespace Fenrinor.Business.Connection
         {
             MeterObjectUnknownValue clone = new MeterObjectUnknownValue();
             base.SetClone(clone);
+            clone.value = this.value;
 
             return clone;
         }
