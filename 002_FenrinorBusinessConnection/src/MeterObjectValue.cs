@@ -701,10 +701,11 @@ namespace Fenrinor.Business.Connection
             // A successful transport result only means UnVerified. The re-read in OnValueWritten
             // is what confirms the value.
             this.State = result == ReadOrWriteResult.Success
+                             && !(this.dataMessageReceived && this.State == UTEnums.MeterObjectValueStates.WriteError)
                              ? UTEnums.MeterObjectValueStates.UnVerified
                              : UTEnums.MeterObjectValueStates.WriteError;
-            // A write error found in the data message can be overwritten here if the finish
-            // arrives later with Success.
+            // A write error found in the data message is kept if the finish arrives later with
+            // Success.
             this.valueWrittenFinished = true;
             this.TryOnValueWritten();
         }
