@@ -69,7 +69,7 @@ namespace Fenrinor.Business.Connection {
         private MeterObjectValueCache cache;
         private bool disableRightsManagement;
         /// <summary>
-        /// Values keyed by meter object code, reused when a clone is requested. This is separate
+        /// Values keyed by meter object code, meter type and user group name, reused when a clone is requested. This is separate
         /// from the Cache property, which is only handed on to each value.
         /// </summary>
         private MeterObjectValueCache movCircus = new MeterObjectValueCache();
@@ -177,9 +177,10 @@ namespace Fenrinor.Business.Connection {
         {
             // Reuse applies only when a clone is asked for. Without gimmeAClone the value is
             // rebuilt from the database on every call.
-            if (this.movCircus.ContainsKey(code) && !forceUnknown && gimmeAClone)
+            string circusKey = String.Format("{0}|{1}|{2}", code, meterType, userGroupName);
+            if (this.movCircus.ContainsKey(circusKey) && !forceUnknown && gimmeAClone)
             {
-                return (MeterObjectValue)movCircus[code].Clone();
+                return (MeterObjectValue)movCircus[circusKey].Clone();
             }
 
             MeterObjectValue mov;
@@ -452,9 +453,9 @@ namespace Fenrinor.Business.Connection {
                 mov = null;
             }
             //dont cache "unknown read outs" This is too much overhead, when we do create an unknown readout its because we dont know the meter type or the readout doesnt exist wihtin this meter
-            if (mov != null && !forceUnknown && !movCircus.ContainsKey(mov.Code))
+            if (mov != null && !forceUnknown && !movCircus.ContainsKey(circusKey))
             {
-                movCircus.Add(mov.Code, mov);
+                movCircus.Add(circusKey, (MeterObjectValue)mov.Clone());
             }
 			return mov;
 		}
