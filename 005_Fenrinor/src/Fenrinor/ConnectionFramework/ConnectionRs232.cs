@@ -139,13 +139,12 @@ namespace Fenrinor.ConnectionFramework
 
     /// <summary>
     /// Reads only the bytes already buffered, so a partial message can be delivered. The caller
-    /// loops until BytesToRead is zero. More bytes pending than m_ReadBufferSize would overflow the
-    /// read.
+    /// loops until BytesToRead is zero. At most m_ReadBufferSize bytes are read in one call.
     /// </summary>
     private byte[] ReadExistingBytes()
     {
       var readBuffer = new byte[m_ReadBufferSize];
-      int length = m_SerialPort.Read(readBuffer, 0, m_SerialPort.BytesToRead);
+      int length = m_SerialPort.Read(readBuffer, 0, Math.Min(m_SerialPort.BytesToRead, readBuffer.Length));
       var bytes = new byte[length];
       for (int i = 0; i < length; i++)
       {
