@@ -352,9 +352,14 @@ namespace Fenrinor.ConnectionFramework
 
 				try {
 
-					// EndRead returns 0 when the peer closes. That passes up an empty string and
-					// starts a new read.
+					// EndRead returns 0 when the peer closes. That is reported as a major error
+					// and no new read is started.
 					int bytes = m_ServerStream.EndRead( result );
+					if (bytes == 0) {
+						this.fire( CommunicationFailedMajor );
+						loggerCtx.Error( "Connection closed by the remote peer in ConnectionEthernet" );
+						return;
+					}
 
 					// The whole buffer is converted, but only the first bytes read are decoded.
 					// For example, with 12 bytes received, only 12 chars are passed up, even
