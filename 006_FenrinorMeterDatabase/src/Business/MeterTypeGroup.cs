@@ -121,9 +121,9 @@ namespace Fenrinor.MeterDatabase.Business
 
         public override int GetHashCode()
         {
-            // Throws while Description is null, which is its state after construction. Changing
+            // A null Description, which is its state after construction, hashes to zero. Changing
             // Description after insertion into a hashed set or dictionary breaks lookups.
-            return Description.GetHashCode();
+            return Description == null ? 0 : Description.GetHashCode();
         }
 
         public override bool Equals(object obj)
