@@ -15,7 +15,7 @@ namespace Fenrinor.MeterDatabase.Business
         {
             this.language = language;
             this.name = name;
-            this.typeEnumerationValue = typeEnumerationValue;
+            TypeEnumerationValue = typeEnumerationValue;
         }
 
         /// <summary>
