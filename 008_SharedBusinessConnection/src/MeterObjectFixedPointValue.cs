@@ -351,8 +351,11 @@ namespace Shared.Business.Connection
                 var factorPrefix = new Regex("^1(0)*$");
                 var match = factorPrefix.Match(Factor.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 isValid = match.Success;
-                // decimalShift is also set here, but this only matters when the factor matched.
-                decimalShift = match.Value.Length - 1;
+                // decimalShift is also set here, but only when the factor matched.
+                if (isValid)
+                {
+                    decimalShift = match.Value.Length - 1;
+                }
             }
             if (isValid)
             {
@@ -425,7 +428,8 @@ namespace Shared.Business.Connection
             SetClone(newClone);
             // Position and Factor are set after SetClone, and setting Factor also recomputes
             // decimalShift on the clone.
-            newClone.Position = position;
+            newClone.position = position;
+            newClone.value = value;
             newClone.Factor = Factor;
             return newClone;
         }
