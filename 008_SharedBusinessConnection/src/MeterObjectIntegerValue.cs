@@ -206,7 +206,7 @@ namespace Shared.Business.Connection
                 }
                 else
                 {
-                    formatOk = ((value.Length <= FormatInfo.Length) && (!value.StartsWith("0")));
+                    formatOk = ((value.Length <= FormatInfo.Length) && (!value.StartsWith("0") || value == "0"));
                 }
             }
 
