@@ -65,7 +65,7 @@ namespace Shared.Business.Connection
         public override void Parse(UtDatamessage message)
         {
             MeterObjectArchiveSection currentSection = null;
-            // Each message replaces the archive, so parsing a list keeps only the last message.
+            // Each message starts a fresh archive; the list overload collects the sections of all messages.
             archive = new MeterObjectArchive();
             if (!CheckErrorInMessage(message))
             {
@@ -137,9 +137,23 @@ namespace Shared.Business.Connection
         /// <param name="list"></param>
         public void Parse(List<UtDatamessage> list)
         {
+            MeterObjectArchive combined = new MeterObjectArchive();
             foreach (UtDatamessage message in list)
             {
                 Parse(message);
+                if (archive == null)
+                {
+                    return;
+                }
+                foreach (MeterObjectArchiveSection section in archive.Sections)
+                {
+                    combined.Sections.Add(section);
+                }
+            }
+            archive = combined;
+            if (Cache != null)
+            {
+                StoreInCache();
             }
         }
 
@@ -155,12 +169,15 @@ namespace Shared.Business.Connection
             {
                 // Only the first error changes state and raises OnReadError. Later ones are
                 // ignored until the state changes again.
-                if (tipSet.Value.StartsWith("ER") && State != UTEnums.MeterObjectValueStates.Error)
+                if (tipSet.Value.StartsWith("ER"))
                 {
-                    State = UTEnums.MeterObjectValueStates.Error;
-                    ErrorObject e = ErrorList.Instance.GetErrorById(tipSet.Value);
-                    OnReadError(e);
                     returnResult = true;
+                    if (State != UTEnums.MeterObjectValueStates.Error)
+                    {
+                        State = UTEnums.MeterObjectValueStates.Error;
+                        ErrorObject e = ErrorList.Instance.GetErrorById(tipSet.Value);
+                        OnReadError(e);
+                    }
                 }
             }
             return returnResult;
@@ -343,7 +360,7 @@ namespace Shared.Business.Connection
 
                 foreach (DataColumn existingColumn in DataTable.Columns)
                 {
-                    if (existingColumn.ColumnName == columnName)
+                    if (existingColumn.ColumnName == columnName.Replace('.', char.Parse("·")))
                     {
                         // Duplicate names get i + 1 trailing spaces so they stay unique. Only
                         // names already added are checked.
