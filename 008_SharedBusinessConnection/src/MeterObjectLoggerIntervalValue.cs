@@ -36,8 +36,7 @@ namespace Shared.Business.Connection
         }
 
         /// <summary>
-        /// Each call starts a new archive, so in Parse(List) only the last message's sections
-        /// remain.
+        /// Each call starts a new archive; Parse(List) collects the sections of all messages.
         /// </summary>
         public override void Parse(UtDatamessage message)
         {
@@ -217,9 +216,23 @@ namespace Shared.Business.Connection
 
         public void Parse(List<UtDatamessage> messages)
         {
+            var combined = new MeterObjectArchive();
             foreach (var message in messages)
             {
                 Parse(message);
+                if (archive == null)
+                {
+                    return;
+                }
+                foreach (var section in archive.Sections)
+                {
+                    combined.Sections.Add(section);
+                }
+            }
+            archive = combined;
+            if (Cache != null)
+            {
+                StoreInCache();
             }
         }
 
@@ -284,7 +297,7 @@ namespace Shared.Business.Connection
                 // name.
                 foreach (DataColumn temp in DataTable.Columns)
                 {
-                    if (temp.ColumnName == columnName)
+                    if (temp.ColumnName == columnName.Replace('.', char.Parse("·")))
                     {
                         for (var j = 0; j <= i; j++)
                         {
