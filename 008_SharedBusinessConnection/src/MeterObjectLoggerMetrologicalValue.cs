@@ -101,9 +101,22 @@ namespace Shared.Business.Connection
 
         public void Parse(List<UtDatamessage> list)
         {
+            var combined = new MeterObjectArchive();
             for (var i = 0; i < list.Count; i++)
             {
                 Parse(list[i]);
+                if (archive != null)
+                {
+                    foreach (var section in archive.Sections)
+                    {
+                        combined.Sections.Add(section);
+                    }
+                }
+            }
+            archive = combined;
+            if (Cache != null)
+            {
+                StoreInCache();
             }
         }
 
@@ -247,17 +260,14 @@ namespace Shared.Business.Connection
             DataTable.Rows.Clear();
             DataTable.Columns.Clear();
             DataView dataView = null;
-            if (archive != null && archive.Sections.Count > 0)
+            if (ErrorInMessage)
             {
-                if (ErrorInMessage)
-                {
-                    ErrorInMessage = false;
-                }
-                else
-                {
-                    BuildArchiveDataSet();
-                    dataView = DataSet.Tables[0].DefaultView;
-                }
+                ErrorInMessage = false;
+            }
+            else if (archive != null && archive.Sections.Count > 0)
+            {
+                BuildArchiveDataSet();
+                dataView = DataSet.Tables[0].DefaultView;
             }
             return dataView;
         }
@@ -282,7 +292,7 @@ namespace Shared.Business.Connection
                 DataTable.Columns.Add("New value", typeof(string));
                 // Only the last detectFixedValues header entries get extra columns, after the four
                 // fixed ones.
-                for (var i = header.SimpleMOVList.Count - detectFixedValues; i < header.SimpleMOVList.Count; i++)
+                for (var i = Math.Max(0, header.SimpleMOVList.Count - detectFixedValues); i < header.SimpleMOVList.Count; i++)
                 {
                     var columnName = header.SimpleMOVList[i].Name;
                     if (!String.IsNullOrEmpty(header.SimpleMOVList[i].Unit))
@@ -291,7 +301,7 @@ namespace Shared.Business.Connection
                     }
                     foreach (DataColumn temp in DataTable.Columns)
                     {
-                        if (temp.ColumnName == columnName) //Om kolumnnamn finns redan
+                        if (temp.ColumnName == columnName.Replace('.', char.Parse("·"))) //Om kolumnnamn finns redan
                         {
                             for (var j = 0; j <= i; j++) //count in number of chatacters
                             {
