@@ -610,7 +610,7 @@ namespace Shared.Business.Connection
             {
                 State = Infra.UTEnums.MeterObjectValueStates.NotValid;
             }
-            else
+            else if (!DataMessageReceived || State != Infra.UTEnums.MeterObjectValueStates.NotValid)
             {
                 State = Infra.UTEnums.MeterObjectValueStates.UserChecked;
             }
