@@ -48,6 +48,7 @@ namespace Shared.Business.Connection
         private string m_Language;
         private string m_MeterType;
         private User m_User;
+        private readonly object m_BuildLock = new object();
         /// <summary>
         /// One cache is shared by every value in the tree, so all values read for a meter type
         /// share cached results.
@@ -92,18 +93,33 @@ namespace Shared.Business.Connection
         #endregion
 
         /// <summary>
-        /// The arguments are stored in fields, and the tree is built on a new thread. A second call
-        /// before the first build finishes overwrites those fields while the first thread is still
-        /// reading them.
+        /// The tree is built on a new thread. Builds run one at a time, and each build stores its own
+        /// arguments in fields only while it holds the build lock.
         /// </summary>
         public void CreateMeterFunctionTree(string language, string meterType, User user)
         {
-            this.m_Language = language;
-            this.m_MeterType = meterType;
-            this.m_User = user;
+            if (String.IsNullOrEmpty(language))
+            {
+                throw new ArgumentException("Argument must be conform ISO-639 and ISO-3166", "language");
+            }
+
+            if (String.IsNullOrEmpty(meterType))
+            {
+                throw new ArgumentException("Argument may not be null or empty", "meterType");
+            }
+
             // The result arrives only through the OnMeterFunctionTreeBuild event, raised on the
             // worker thread, so UI handlers must marshal back to the UI thread.
-            Thread oThread = new Thread(this.CreateMeterFunctionTree)
+            Thread oThread = new Thread(() =>
+            {
+                lock (this.m_BuildLock)
+                {
+                    this.m_Language = language;
+                    this.m_MeterType = meterType;
+                    this.m_User = user;
+                    this.CreateMeterFunctionTree();
+                }
+            })
             {
                 Name = "CreateMeterFunctionTreeThread"
             };
@@ -114,8 +130,8 @@ namespace Shared.Business.Connection
         {
             if (String.IsNullOrEmpty(this.m_Language))
             {
-                // These checks run on the worker thread, so the exception is not thrown to the
-                // caller of the public method.
+                // The public method makes the same checks before the thread starts, so the caller
+                // gets the exception.
                 throw new ArgumentException("Argument must be conform ISO-639 and ISO-3166", "language");
             }
 
