@@ -363,7 +363,7 @@ namespace Shared.Business.Connection
                 // gets unique column names.
                 foreach (DataColumn column in this.DataTable.Columns)
                 {
-                    if (column.ColumnName == columnName)
+                    if (column.ColumnName == columnName.Replace('.', '·'))
                     {
                         for (int j = 0; j <= i; j++)
                         {
