@@ -72,6 +72,8 @@ namespace Shared.Connection
 
         // Make a Connection based on LayerType
         Connection conn = CreateConnection(eLayerType, typeProps);
+        if (conn == null)
+          continue;
         if (eLayerType == UTEnums.LayerType.C1107 && hasModemConnection)
           conn.HasModemConnection();
 
