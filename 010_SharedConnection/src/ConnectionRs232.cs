@@ -191,12 +191,12 @@ namespace Shared.Connection
     #region private methods
 
     /// <summary>
-    /// Reads only what is waiting now; more bytes waiting than the buffer length makes Read throw.
+    /// Reads only what is waiting now, at most the buffer length per call.
     /// </summary>
     private byte[] ReadExistingBytes()
     {
       byte[] buffer = new byte[m_ReadBufferSize];
-      int nrReceivedBytes = m_SerialPort.Read(buffer, 0, m_SerialPort.BytesToRead);
+      int nrReceivedBytes = m_SerialPort.Read(buffer, 0, Math.Min(buffer.Length, m_SerialPort.BytesToRead));
 
       byte[] receivedBytes = new byte[nrReceivedBytes];
       for (int i = 0; i < nrReceivedBytes; i++)
