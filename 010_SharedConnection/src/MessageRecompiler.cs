@@ -93,10 +93,12 @@ namespace Shared.Connection
             bcc = (char)0;
             terminator = (char)0;
 
-            // An ETX that directly follows an EOT is skipped. An ETX found anywhere is tried
-            // before any EOT, so with EOT before ETX the EOT block is not split off first.
+            // An ETX that directly follows an EOT is skipped. An ETX is tried unless a complete
+            // EOT block comes before it, so with EOT before ETX the EOT block is split off first.
             Match match = Regex.Match(message, @"(?<!" + ISO1155.AsciiSet.EOT + @")" + ISO1155.AsciiSet.ETX + @"(?<bcc>.)", RegexOptions.Singleline);
-            if (match.Success)
+            int indexOfEot = message.IndexOf(ISO1155.AsciiSet.EOT);
+            bool eotFirst = indexOfEot != -1 && indexOfEot < message.Length - 1 && (!match.Success || indexOfEot < match.Index);
+            if (match.Success && !eotFirst)
             {
                 terminator = ISO1155.AsciiSet.ETX;
 
@@ -107,7 +109,6 @@ namespace Shared.Connection
             }
             else
             {
-                int indexOfEot = message.IndexOf(ISO1155.AsciiSet.EOT);
                 // An EOT at the very end means its BCC has not arrived yet, so the caller waits
                 // for more data.
                 if (indexOfEot != -1 && indexOfEot < message.Length - 1)
