@@ -365,9 +365,9 @@ namespace Shared.Connection
                 bytes.Append(block);
                 bytes.Append("!\r\n");
                 bytes.Append((char)ControlCodes.ETX);
-                // This BCC is computed over the block text alone, without the "!\r\n" and ETX that
+                // This BCC is computed over the block text together with the "!\r\n" and ETX that
                 // are sent after it.
-                bytes.Append((char)Shared.Infra.ISO1155.StringBCC(block));
+                bytes.Append((char)Shared.Infra.ISO1155.StringBCC(block + "!\r\n" + (char)ControlCodes.ETX));
             }
             else
             {
