@@ -25,6 +25,12 @@ namespace Shared.Infra.SessionFile
             foreach (RepMeterObjectValue value in repMeterFile.ProgrammingMode)
             {
                 RepMeterObjectDefinition def = GetMeterObjectDefinition(value.Code, repMeterFile.MeterObjectDefinitions);
+                if (def == null)
+                {
+                    isValid = false;
+                    errors.Add(value.Code);
+                    continue;
+                }
                 FormatInfo format = FormatInfoParser.ParseValue(def.Format);
                 // ParseValue never returns null, so an unparseable format lands in the validator
                 // with IsValid false rather than here.
