@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Microsoft.EntityFrameworkCore;
 using Shared.MeterDatabase.Entities;
 using Microsoft.Extensions.Caching.Memory;
 using System;
@@ -58,9 +59,9 @@ namespace Shared.MeterDatabase.Repositories
             // entity.
             lock (MyLock.Instance)
             {
-                // If element is not found in DB,
+                // If element is not tracked by the context,
                 // then add it
-                if (!DbContext.Entry(entity).IsKeySet)
+                if (DbContext.Entry(entity).State == EntityState.Detached)
                 {
                     // Only starts tracking the entity; nothing is written until the context saves
                     // changes.
