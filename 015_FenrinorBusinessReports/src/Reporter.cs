@@ -406,9 +406,9 @@ namespace Fenrinor.Business.Reports
             // and "42" is returned unchanged.
             if (Regex.IsMatch(text, regexPattern))
             {
-                // This pattern also needs an opening bracket at the very start. Text that passes
-                // the check above but not this one gets no match, so two empty strings are added.
-                var splitPattern = new Regex(@"^\((?<value>.+)\) *?\((?<datetime>" + datetimeRegEx + @")\)$");
+                // The brackets around the value are optional here, so any text that passes the
+                // check above also matches this pattern.
+                var splitPattern = new Regex(@"^\(?(?<value>.+?)\)? *?\((?<datetime>" + datetimeRegEx + @")\)$");
                 MatchCollection matches = splitPattern.Matches(text);
 
                 string datetime = string.Empty;
