@@ -16,10 +16,17 @@ namespace Fenrinor.Infra.SessionFile
             foreach (RepMeterObjectValue meterObjectValue in repMeterFile.ProgrammingMode)
             {
                 RepMeterObjectDefinition meterObjectDefinition = GetMeterObjectDefinition(meterObjectValue.Code, repMeterFile.MeterObjectDefinitionsList);
+                if (meterObjectDefinition == null)
+                {
+                    validConfiguration = false;
+                    errors.Add(meterObjectValue.Code);
+                    continue;
+                }
 
                 FormatInfo formatInfo = FormatInfoParser.ParseValue(meterObjectDefinition.Format);
                 if (formatInfo == null)
                 {
+                    validConfiguration = false;
                     errors.Add(meterObjectValue.Code);
                 }
                 else
@@ -261,6 +268,7 @@ namespace Fenrinor.Infra.SessionFile
             result = result.TrimStart('0');
             if (length != 11)
             {
+                result = result.PadLeft(offset + 1, '0');
                 result = result.Insert(result.Length - offset, ".");
             }
             if (negative)
@@ -314,6 +322,7 @@ namespace Fenrinor.Infra.SessionFile
             Match match = regexMatch.Match(format);
 
             int length = Int32.Parse(match.Groups["Length"].Captures[0].Value);
+            int offset = Int32.Parse(match.Groups["Offset"].Captures[0].Value.TrimEnd(')'));
 
             bool negative = false;
             if (result.Contains("-"))
@@ -324,7 +333,10 @@ namespace Fenrinor.Infra.SessionFile
 
             if (length != 11)
             {
+                int separatorIndex = result.IndexOfAny(new[] { '.', ',' });
+                int decimals = separatorIndex < 0 ? 0 : result.Length - separatorIndex - 1;
                 result = result.Replace(".", string.Empty).Replace(",", string.Empty);
+                result = result + new string('0', Math.Max(0, offset - decimals));
                 result = result.PadLeft(length, '0');
             }
             else
