@@ -141,6 +141,7 @@ namespace Fenrinor.UI.DataControls.DataEditForms
 		{
 			if( disposing )
 			{
+				LocalizationManager.Instance.LanguageChanged -= translate;
 				if (components != null) 
 				{
 					components.Dispose();
