@@ -217,7 +217,7 @@ namespace Fenrinor.UI.DataControls.DataEditForms
                 if (!isTextChanging)
                 {
                     isTextChanging = true;
-                    this.EvaluatePrimToSec(this.meterObjectFixedPointValue, isCorrectFormat.ToString());
+                    this.EvaluatePrimToSec(this.meterObjectFixedPointValue, isCorrectFormat.ToString(CultureInfo.InvariantCulture));
                     isTextChanging = false;
                 }
                 // The value must lie in an allowed interval and match the primary format.
@@ -305,7 +305,7 @@ namespace Fenrinor.UI.DataControls.DataEditForms
                 if (!isTextChanging)
                 {
                     isTextChanging = true;
-                    this.EvaluateSecToPrim(meterObjectFixedPointValue, isCorrectFormat.ToString());
+                    this.EvaluateSecToPrim(meterObjectFixedPointValue, isCorrectFormat.ToString(CultureInfo.InvariantCulture));
                     isTextChanging = false;
                 }
                 secondaryValueChanged = true;
@@ -382,6 +382,10 @@ namespace Fenrinor.UI.DataControls.DataEditForms
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                LocalizationManager.Instance.LanguageChanged -= new EventHandler(translate);
             }
             base.Dispose(disposing);
         }
