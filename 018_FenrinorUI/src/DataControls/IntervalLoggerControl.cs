@@ -493,7 +493,7 @@ namespace Fenrinor.UI.DataControls
             }
 
             // Set new DataSource
-            this.radGridView1.MasterGridViewTemplate.DataSource = this.MeterObjectArchiveValue.ShowArchiveInDataGrid();
+            this.radGridView1.MasterGridViewTemplate.DataSource = this.MeterObjectArchiveValue?.ShowArchiveInDataGrid();
             this.radGridView1.Visible = this.radGridView1.MasterGridViewTemplate.DataSource != null;
 
             // Use the generated header texts as unique column names
@@ -563,17 +563,26 @@ namespace Fenrinor.UI.DataControls
 
         private void dtpStart_ValueChanged(object sender, EventArgs e)
         {
-            this.MeterObjectArchiveValue.StartDateLogger = this.dtpStart.Value;
+            if (this.MeterObjectArchiveValue != null)
+            {
+                this.MeterObjectArchiveValue.StartDateLogger = this.dtpStart.Value;
+            }
         }
 
         private void dtpEnd_ValueChanged(object sender, EventArgs e)
         {
-            this.MeterObjectArchiveValue.EndDateLogger = this.dtpEnd.Value;
+            if (this.MeterObjectArchiveValue != null)
+            {
+                this.MeterObjectArchiveValue.EndDateLogger = this.dtpEnd.Value;
+            }
         }
 
         private void nudBlockSize_ValueChanged(object sender, EventArgs e)
         {
-            this.MeterObjectArchiveValue.BlockSize = (int)this.nudBlockSize.Value;
+            if (this.MeterObjectArchiveValue != null)
+            {
+                this.MeterObjectArchiveValue.BlockSize = (int)this.nudBlockSize.Value;
+            }
 
             // Persisted on every change, so the last block size is used by the next control
             // created.
@@ -592,8 +601,8 @@ namespace Fenrinor.UI.DataControls
             this.radGridView1.Enabled = enable;
             // Even when enabled, each button also requires the archive to report it readable or
             // resettable.
-            this.btnRead.Enabled = enable && this.MeterObjectArchiveValue.IsReadable;
-            this.btnReset.Enabled = enable && this.MeterObjectArchiveValue.IsResetable;
+            this.btnRead.Enabled = enable && this.MeterObjectArchiveValue?.IsReadable == true;
+            this.btnReset.Enabled = enable && this.MeterObjectArchiveValue?.IsResetable == true;
 
             // When the control is disabled from outside via EnableControl(false), the progress
             // indicator stays hidden instead of showing a marquee.
@@ -630,6 +639,11 @@ namespace Fenrinor.UI.DataControls
         /// </summary>
         private void SetReadMode()
         {
+            if (this.MeterObjectArchiveValue == null)
+            {
+                return;
+            }
+
             // Set the appropriate ReadMode
 
             if (this.cbStart.Checked)
