@@ -188,6 +188,8 @@ namespace Fenrinor.UI.DataControls {
         private void radGridView1_RowFormatting(object sender, RowFormattingEventArgs e) {
             var rowInfo = e.RowElement.RowInfo as GridViewDataRowInfo;
             try {
+                e.RowElement.ResetValue(VisualElement.BackColorProperty);
+                e.RowElement.ResetValue(VisualElement.ForeColorProperty);
                 var state = rowInfo?.Cells["StateForUI"]?.Value as string;
                 if (state == null) {
                     return;
@@ -454,6 +456,7 @@ namespace Fenrinor.UI.DataControls {
                 radGridView1.MasterGridViewTemplate.GroupByExpressions.BeginUpdate();
                 radGridView1.MasterGridViewTemplate.GroupByExpressions.Clear();
                 radGridView1.MasterGridViewTemplate.GroupByExpressions.Add(expression);
+                radGridView1.MasterGridViewTemplate.GroupByExpressions.EndUpdate();
             }
             radGridView1.MasterGridViewTemplate.GroupByExpressions.EndUpdate();
 
@@ -1030,7 +1033,7 @@ namespace Fenrinor.UI.DataControls {
             // All enabled so the items can be written again.
             if (!success) {
                 writeError = true;
-            } else {
+            } else if (!DirtyMeterObjectValueList.Any(mov => mov.State == UTEnums.MeterObjectValueStates.WriteError)) {
                 // Invoke is used because this callback may arrive off the UI thread.
                 btnWriteAll.Invoke(new Action(() => { btnWriteAll.Enabled = false; }));
             }
