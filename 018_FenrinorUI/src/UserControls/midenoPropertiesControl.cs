@@ -474,6 +474,10 @@ namespace Fenrinor.UI.UserControls
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                LocalizationManager.Instance.LanguageChanged -= new EventHandler(translate);
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
