@@ -69,9 +69,11 @@ namespace Shared.Business.Connection
                     try
                     {
                         fi.Length = Int32.Parse(match.Groups["Length"].Captures[0].Value);
-                        // When the optional offset is absent, Captures[0] throws and the catch
-                        // marks the value as invalid and read-only.
-                        fi.FixedPointOffset = Int32.Parse(match.Groups["Offset"].Captures[0].Value);
+                        // When the optional offset is absent, the offset keeps its default value.
+                        if (match.Groups["Offset"].Captures.Count > 0)
+                        {
+                            fi.FixedPointOffset = Int32.Parse(match.Groups["Offset"].Captures[0].Value);
+                        }
                     }
                     catch
                     {

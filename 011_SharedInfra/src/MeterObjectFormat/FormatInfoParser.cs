@@ -106,7 +106,10 @@ namespace Shared.Infra.MeterObjectFormat
                 try
                 {
                     result.Length = int.Parse(m.Groups["Length"].Captures[0].Value);
-                    result.FixedPointOffset = int.Parse(m.Groups["Offset"].Captures[0].Value);
+                    if (m.Groups["Offset"].Captures.Count > 0)
+                    {
+                        result.FixedPointOffset = int.Parse(m.Groups["Offset"].Captures[0].Value);
+                    }
                 }
                 catch
                 {

@@ -115,12 +115,14 @@ namespace Fenrinor.Infra.MeterObjectFormat
 
             if (matcher.Success && matcher.Groups["Variable"].Captures.Count == 0)
             {
-                // When the parenthesised offset is absent, Captures[0] throws and the catch marks
-                // the format invalid, so "F6" alone is rejected.
+                // When the parenthesised offset is absent, the offset keeps its default value.
                 try
                 {
                     result.Length = int.Parse(matcher.Groups["Length"].Captures[0].Value);
-                    result.FixedPointOffset = int.Parse(matcher.Groups["Offset"].Captures[0].Value);
+                    if (matcher.Groups["Offset"].Captures.Count > 0)
+                    {
+                        result.FixedPointOffset = int.Parse(matcher.Groups["Offset"].Captures[0].Value);
+                    }
                 }
                 catch
                 {
