@@ -110,7 +110,8 @@ namespace Shared.Business.Connection
         {
             // Only the clone path reads the cache; a call without gimmeAClone rebuilds from the
             // database even when the code is already cached.
-            if (_movCircus.ContainsKey(meterObjectCode) && !forceUnknown && gimmeAClone) return (MeterObjectValue) _movCircus[meterObjectCode].Clone();
+            string circusKey = String.Format("{0}|{1}", meterObjectCode, meterTypeName);
+            if (_movCircus.ContainsKey(circusKey) && !forceUnknown && gimmeAClone) return (MeterObjectValue) _movCircus[circusKey].Clone();
             
             MeterObjectValue mov;
             MeterObject meterObject;
@@ -376,11 +377,10 @@ namespace Shared.Business.Connection
             if (mov.ActionsList.Count == 0)
                 mov = null;
             if (mov == null || forceUnknown) return mov;
-            // The first cached instance for a code is kept; later builds with a different meter
-            // type do not replace it.
-            if (!_movCircus.ContainsKey(mov.Code))
+            // Instances are cached per code and meter type, and the first one for a pair is kept.
+            if (!_movCircus.ContainsKey(circusKey))
             {
-                _movCircus.Add(mov.Code, mov);
+                _movCircus.Add(circusKey, mov);
             }
 
             return mov;
