@@ -108,6 +108,7 @@ namespace Shared.Business.Connection
         {
             var clone = new MeterObjectUnknownValue();
             SetClone(clone);
+            clone.value = this.value;
             return clone;
         }
     }
