@@ -646,6 +646,10 @@ namespace Fenrinor.UI.DataControls
         #region Dispose
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                LocalizationManager.Instance.LanguageChanged -= Translate;
+            }
             if (disposing && (this.components != null))
             {
                 this.components.Dispose();

@@ -6,6 +6,10 @@ namespace Fenrinor.UI.DataControls
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                Shared.Infra.LocalizationManager.Instance.LanguageChanged -= this.Translate;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();

@@ -1176,6 +1176,9 @@ namespace Fenrinor.UI.DataControls {
         }
 
         protected override void Dispose(bool disposing) {
+            if (disposing) {
+                LocalizationManager.Instance.LanguageChanged -= Translate;
+            }
             if (disposing && components != null) {
                 components.Dispose();
             }

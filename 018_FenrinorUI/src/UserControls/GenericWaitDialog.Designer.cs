@@ -17,6 +17,10 @@ namespace Fenrinor.UI.UserControls
         /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                Shared.Infra.LocalizationManager.Instance.LanguageChanged -= translate;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();

@@ -13,6 +13,10 @@ namespace Fenrinor.UI.UserControls
         /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                Shared.Infra.LocalizationManager.Instance.LanguageChanged -= Translate;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();

@@ -10,6 +10,10 @@ namespace Fenrinor.UI.UserControls
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                Shared.Infra.LocalizationManager.Instance.LanguageChanged -= translate;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
