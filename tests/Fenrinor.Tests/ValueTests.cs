@@ -5,6 +5,7 @@ using System.Threading;
 using Fenrinor.Business.MeterSession;
 using Fenrinor.Business.UserSession;
 using Shared.Business.Connection;
+using Shared.Connection;
 using Shared.Infra;
 using Xunit;
 using static Shared.Infra.UTEnums;
@@ -172,6 +173,28 @@ namespace Fenrinor.Tests
                 Assert.True(Write(session, logger));
                 Assert.Empty(p.Server.Data.Loggers["P.01"]);
             }
+
+            // Two blocks that arrive in one read are split at the first block's EOT.
+            string first = "\x02P.01(1)\r\n\x04", last = "\x02P.01(2)\r\n\x03";
+            var recompiler = new MessageRecompiler();
+            Assert.Equal(first, recompiler.RecompileMessage(first + (char)ISO1155.StringBCC(first) + last + (char)ISO1155.StringBCC(last), out char end, out bool bccOk));
+            Assert.True(bccOk);
+            Assert.Equal(last, recompiler.RecompileMessage("", out end, out bccOk));
+            Assert.True(bccOk);
+        }
+
+        [Fact]
+        public void ZeroOfAVariableLengthIntegerAndAFixedPointWithoutOffsetAreReadAsValid()
+        {
+            var zero = new MeterObjectIntegerValue { Code = "0.4.2", Format = "I4z" };
+            zero.ParseFormat();
+            zero.Parse(new UtDataSet("0.4.2", "0", ""));
+            Assert.NotEqual(MeterObjectValueStates.FormatError, zero.State);
+
+            var whole = new MeterObjectFixedPointValue { Code = "1.35.0", Format = "F6", Factor = 1 };
+            whole.ParseFormat();
+            whole.Parse(new UtDataSet("1.35.0", "000150", ""));
+            Assert.NotEqual(MeterObjectValueStates.FormatError, whole.State);
         }
 
         [Fact]
