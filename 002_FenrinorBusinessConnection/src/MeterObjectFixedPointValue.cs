@@ -341,9 +341,12 @@ namespace Fenrinor.Business.Connection
                 Match match = regex.Match(Factor.ToString());
 
                 isCorrect = match.Success;
-                // Also stores the shift for later writing back to the meter; with a non-matching
-                // factor the shift becomes -1 but validation fails anyway.
-                this.decimalShift = match.Value.Length - 1;
+                // Also stores the shift for later writing back to the meter, but only when the
+                // factor matched.
+                if (isCorrect)
+                {
+                    this.decimalShift = match.Value.Length - 1;
+                }
             }
 
             // Check correct fixed point offset
@@ -429,7 +432,8 @@ namespace Fenrinor.Business.Connection
 
             SetClone(newMeterObject);
 
-            newMeterObject.Position = this.position;
+            newMeterObject.position = this.position;
+            newMeterObject.value = this.value;
             // Setting Factor through the property also recomputes the clone's decimal shift.
             newMeterObject.Factor = this.Factor;
 

@@ -438,9 +438,9 @@ namespace Fenrinor.Business.Reports
 
             if (Regex.IsMatch(text, matchString))
             {
-                // This pattern also requires an opening bracket at the start. Text that passes the
-                // first test without one yields two empty strings.
-                string splitPattern = "^\\((?<value>.+)\\) *?\\((?<datetime>" + matchTimeString + ")\\)$";
+                // The brackets around the value are optional here, so any text that passes the
+                // first test also matches this pattern.
+                string splitPattern = "^\\(?(?<value>.+?)\\)? *?\\((?<datetime>" + matchTimeString + ")\\)$";
 
                 Regex regEx = new Regex(splitPattern);
                 MatchCollection mc = regEx.Matches(text);
