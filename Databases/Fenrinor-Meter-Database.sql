@@ -13,7 +13,7 @@
 -- The meter type group's default address is 12345678: after the group is chosen in the protocol settings
 -- the ident request is "/?12345678!", otherwise "/?!" (or "/?<DeviceAddress>!").
 --
--- Names follow shared/ENUMS.md: moType = UTEnums.MoTypes, matName = MoActions (READ, WRITE, RESET),
+-- Names: moType = UTEnums.MoTypes, matName = MoActions (READ, WRITE, RESET),
 -- matAccessType = MoAccessTypes (R, W), clType = LayerType. Flags are INTEGER, 1 = true.
 -- Languages are matched exactly: en-US, de-DE.
 

@@ -32,7 +32,7 @@ namespace Shared.Infra
             IpModem,
             File,
             Ethernet,
-            // Names other parts use for the same layers (shared/ENUMS.md); the database's clType names above are canonical.
+            // Names other parts use for the same layers; the database's clType names above are canonical.
             None = DevNull, C1107 = GSM5i1107, UI = GSM5i1107, AT = GSM5i1107, Tcp = Ethernet, Gsm = TcpIp,
             Usb = NotSpecified, Unknown = NotSpecified, CommChannel = Rs232, Serial = Rs232, FileLayer = File,
             ModemLayer = Modem, IpModemLayer = IpModem, IPConnection = IpModem
@@ -53,7 +53,7 @@ namespace Shared.Infra
             receivedValueNotAccordingFormat, // the object was set/calculated/... and should be according the set format string, but is not 
                                             // (example : format string is {0:000000.000} and put in the objects value there is 1.1 -> NOK)
 			clean,					// UI: value shown without change marks
-			// aliases used by the business layer and the UI (shared/ENUMS.md)
+			// aliases used by the business layer and the UI
 			Unknown = init, Default = init, ValueUnknown = init,
 			Valid = read, Read = read, NEW_VALUE = read,
 			UserUnchecked = dirty, ToBeWritten = dirty, Modified = dirty, VALIDATION_VALUE = dirty, ValueSetByUser = dirty,
@@ -104,7 +104,7 @@ namespace Shared.Infra
 			String,
 			Scheduler,
 			Time,
-			// aliases used by the business layer and the reports (shared/ENUMS.md)
+			// aliases used by the business layer and the reports
 			DataReadout = BillingData, Billing = BillingData, DATAREADOUT = BillingData,
 			Boolean = CurrentDate, Logger_Date = CurrentDate,
 			EnumDate = CurrentTime, Logger_Time = CurrentTime,
@@ -116,7 +116,7 @@ namespace Shared.Infra
 			SCHEDULER_0 = Scheduler, DATE = Date, TIME = Time,
 			IDENTIFICATION = String, AUTHENTICATION = Password, LCDDISPLAY = FixedPoint, CHANGE_LCDDISPLA = BitField,
 			CHANGE_TIME = CurrentTime, CHANGE_AUTHENTICATION = CurrentDate, EVENT_MODE = Int, UNKNOWN_MOTYPE = DateTime,
-			// the UI's names (notes/ui.md §2.4)
+			// the UI's names
 			OldDate = CurrentDate, OctetString = Time, OldTime = CurrentTime, FloatingPoint = FixedPoint, Unsigned = Password,
 			DeviceTime = Scheduler, ModemSetting = Scheduler, EMeter = LoggerHistorical, GMeter = LoggerInterval,
 			Momper = LoggerMetrological, IMeter = LoggerOperational, Others = BillingData,
@@ -178,7 +178,7 @@ namespace Shared.Infra
 			Meter1107,
 			UI,
 
-			// aliases used by the business layer and the reports (shared/ENUMS.md)
+			// aliases used by the business layer and the reports
 			MeterInterface = Value1107, Simple = Value1107, Meter = Value1107, SeparatedValue = Value1107,
 			ToTransportString = Value1107, INTERVAL_PERCENTAGE = Value1107,
 			WithCodeAndUnit = Meter1107, Details = Meter1107, Logging = Meter1107, ConvertedValue = Meter1107,

@@ -197,7 +197,7 @@ namespace Fenrinor.UI
         private void DetermineTypeUsage(List<MeterObjectValue> movList)
         {
             // Keys are the MoTypes values parsed from ObjectType, so every alias of a kind counts
-            // as that kind (shared/ENUMS.md). A null or unknown ObjectType throws from the parse.
+            // as that kind. A null or unknown ObjectType throws from the parse.
             m_TypeCount = new Dictionary<UTEnums.MoTypes, int>();
 
             foreach (MeterObjectValue mov in movList)
