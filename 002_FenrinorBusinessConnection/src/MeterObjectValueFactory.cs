@@ -72,7 +72,7 @@ namespace Fenrinor.Business.Connection {
         /// Values keyed by meter object code, meter type and user group name, reused when a clone is requested. This is separate
         /// from the Cache property, which is only handed on to each value.
         /// </summary>
-        private MeterObjectValueCache movCircus = new MeterObjectValueCache();
+        private MeterObjectValueCache movTemplates = new MeterObjectValueCache();
         private Dictionary<string, string> customPasswords = new Dictionary<string, string>();
 
         public Dictionary<string, string> CustomPasswords
@@ -177,10 +177,10 @@ namespace Fenrinor.Business.Connection {
         {
             // Reuse applies only when a clone is asked for. Without gimmeAClone the value is
             // rebuilt from the database on every call.
-            string circusKey = String.Format("{0}|{1}|{2}", code, meterType, userGroupName);
-            if (this.movCircus.ContainsKey(circusKey) && !forceUnknown && gimmeAClone)
+            string templateKey = String.Format("{0}|{1}|{2}", code, meterType, userGroupName);
+            if (this.movTemplates.ContainsKey(templateKey) && !forceUnknown && gimmeAClone)
             {
-                return (MeterObjectValue)movCircus[circusKey].Clone();
+                return (MeterObjectValue)movTemplates[templateKey].Clone();
             }
 
             MeterObjectValue mov;
@@ -453,9 +453,9 @@ namespace Fenrinor.Business.Connection {
                 mov = null;
             }
             //dont cache "unknown read outs" This is too much overhead, when we do create an unknown readout its because we dont know the meter type or the readout doesnt exist wihtin this meter
-            if (mov != null && !forceUnknown && !movCircus.ContainsKey(circusKey))
+            if (mov != null && !forceUnknown && !movTemplates.ContainsKey(templateKey))
             {
-                movCircus.Add(circusKey, (MeterObjectValue)mov.Clone());
+                movTemplates.Add(templateKey, (MeterObjectValue)mov.Clone());
             }
 			return mov;
 		}

@@ -121,11 +121,11 @@ namespace Shared.Business.Connection
         private UtDataSet GetErrorMessage(UtDataItem message)
         {
             UtDataSet ErrorTip = null;
-            foreach (UtDataSet tipSet in message.GetDataSets())
+            foreach (UtDataSet dataSet in message.GetDataSets())
             {
-                if (tipSet.Value.StartsWith("ER"))
+                if (dataSet.Value.StartsWith("ER"))
                 {
-                    ErrorTip = tipSet;
+                    ErrorTip = dataSet;
                 }
             }
             return ErrorTip;
@@ -165,17 +165,17 @@ namespace Shared.Business.Connection
         private bool CheckErrorInMessage(UtDataItem message)
         {
             bool returnResult = false;
-            foreach (UtDataSet tipSet in message.GetDataSets())
+            foreach (UtDataSet dataSet in message.GetDataSets())
             {
                 // Only the first error changes state and raises OnReadError. Later ones are
                 // ignored until the state changes again.
-                if (tipSet.Value.StartsWith("ER"))
+                if (dataSet.Value.StartsWith("ER"))
                 {
                     returnResult = true;
                     if (State != UTEnums.MeterObjectValueStates.Error)
                     {
                         State = UTEnums.MeterObjectValueStates.Error;
-                        ErrorObject e = ErrorList.Instance.GetErrorById(tipSet.Value);
+                        ErrorObject e = ErrorList.Instance.GetErrorById(dataSet.Value);
                         OnReadError(e);
                     }
                 }

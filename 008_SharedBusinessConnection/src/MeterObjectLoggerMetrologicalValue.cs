@@ -145,9 +145,9 @@ namespace Shared.Business.Connection
             header.StatusRegister = dataSets[1].Value.ToString();
             header.LogInterval = 0; //0 is metrologic
             header.NumberOfFields = int.Parse(dataSets[3].Value.ToString());
-            var valueMOV = 4;
+            var firstCodeIndex = 4;
             // NumberOfFields code and unit pairs start at index 4.
-            for (int i = valueMOV, j = valueMOV + (int.Parse(dataSets[3].Value)*2); i < j; i = i + 2)
+            for (int i = firstCodeIndex, j = firstCodeIndex + (int.Parse(dataSets[3].Value)*2); i < j; i = i + 2)
             {
                 var meterObjectArchiveHeaderSimple = new MeterObjectArchiveSimpleMOV();
                 meterObjectArchiveHeaderSimple.Language = Language;
@@ -172,10 +172,10 @@ namespace Shared.Business.Connection
             // Counts adjacent equal codes among the pairs; a run of three equal codes adds nothing
             // for its first element. The result is the field count minus twice that count.
             var dataSets = dataLine.GetDataSets();
-            var valueMOV = 4;
-            var j = valueMOV + int.Parse(dataSets[3].Value) * 2 - 2;
+            var firstCodeIndex = 4;
+            var j = firstCodeIndex + int.Parse(dataSets[3].Value) * 2 - 2;
             var calculatedFixedValue = 0;
-            for (var i = valueMOV; i < j; i = i + 2)
+            for (var i = firstCodeIndex; i < j; i = i + 2)
             {
                 if (i + 4 < j)
                 {
@@ -205,8 +205,8 @@ namespace Shared.Business.Connection
             {
                 DicMOV = new Dictionary<string, MeterObjectValue>();
             }
-            var valueMOV = 4;
-            for (int i = valueMOV, j = valueMOV + (int.Parse(dataSets[3].Value)*2); i < j; i = i+2)
+            var firstCodeIndex = 4;
+            for (int i = firstCodeIndex, j = firstCodeIndex + (int.Parse(dataSets[3].Value)*2); i < j; i = i+2)
             {
                 var code = dataSets[i].Value;
                 if (!DicMOV.ContainsKey(code))
@@ -225,15 +225,15 @@ namespace Shared.Business.Connection
             var cells = new MeterObjectArchiveRow();
             var dataSets = dataLine.GetDataSets();
             var dataLength = dataSets.Count;
-            var valueMOV = 4;
+            var firstCodeIndex = 4;
             // Values start after the code/unit pairs; the nth value uses the nth code.
-            var valuevalue = valueMOV + int.Parse(dataSets[3].Value)*2;
+            var firstValueIndex = firstCodeIndex + int.Parse(dataSets[3].Value)*2;
             var howManyCounter = 0;
-            for (int i = valuevalue, j = dataLength; i < j; i++)
+            for (int i = firstValueIndex, j = dataLength; i < j; i++)
             {
                 var cell = new MeterObjectArchiveRowCell();
                 cell.CellValue = dataSets[i].Value;
-                var index = valueMOV + howManyCounter;
+                var index = firstCodeIndex + howManyCounter;
                 if (DicMOV.ContainsKey(dataSets[index].Value))
                 {
                     cell.CellMeterObjectValue = DicMOV[dataSets[index].Value].Clone();

@@ -55,7 +55,7 @@ namespace Shared.Business.Connection
 
         public string Language { get; set; } = "en-US";
 
-        private readonly MeterObjectValueCache _movCircus = new MeterObjectValueCache();
+        private readonly MeterObjectValueCache _movTemplates = new MeterObjectValueCache();
         /// <summary>
         /// Holds both shared instances in a nested class with a static constructor, so each is
         /// created lazily on first access to Instance or InstanceWithoutRightsManagement and only
@@ -110,8 +110,8 @@ namespace Shared.Business.Connection
         {
             // Only the clone path reads the cache; a call without gimmeAClone rebuilds from the
             // database even when the code is already cached.
-            string circusKey = String.Format("{0}|{1}", meterObjectCode, meterTypeName);
-            if (_movCircus.ContainsKey(circusKey) && !forceUnknown && gimmeAClone) return (MeterObjectValue) _movCircus[circusKey].Clone();
+            string templateKey = String.Format("{0}|{1}", meterObjectCode, meterTypeName);
+            if (_movTemplates.ContainsKey(templateKey) && !forceUnknown && gimmeAClone) return (MeterObjectValue) _movTemplates[templateKey].Clone();
             
             MeterObjectValue mov;
             MeterObject meterObject;
@@ -378,9 +378,9 @@ namespace Shared.Business.Connection
                 mov = null;
             if (mov == null || forceUnknown) return mov;
             // Instances are cached per code and meter type, and the first one for a pair is kept.
-            if (!_movCircus.ContainsKey(circusKey))
+            if (!_movTemplates.ContainsKey(templateKey))
             {
-                _movCircus.Add(circusKey, mov);
+                _movTemplates.Add(templateKey, mov);
             }
 
             return mov;

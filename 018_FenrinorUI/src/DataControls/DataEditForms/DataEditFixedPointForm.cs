@@ -211,17 +211,17 @@ namespace Fenrinor.UI.DataControls.DataEditForms
                 // Either a comma or a period is accepted as the decimal separator, whatever the
                 // current culture, e.g. "12,5" and "12.5" both give 12.5. Empty or non-numeric
                 // text throws, and the catch clears valueChanged.
-                double isCorrectFormat = double.Parse(txtNewValue.Text.Replace(",", "."), new CultureInfo("en-GB"));
+                double newValue = double.Parse(txtNewValue.Text.Replace(",", "."), new CultureInfo("en-GB"));
                 // The flag stops ping-pong. Writing the secondary textbox raises its TextChanged,
                 // which then only revalidates and doesn't evaluate back into this box.
                 if (!isTextChanging)
                 {
                     isTextChanging = true;
-                    this.EvaluatePrimToSec(this.meterObjectFixedPointValue, isCorrectFormat.ToString(CultureInfo.InvariantCulture));
+                    this.EvaluatePrimToSec(this.meterObjectFixedPointValue, newValue.ToString(CultureInfo.InvariantCulture));
                     isTextChanging = false;
                 }
                 // The value must lie in an allowed interval and match the primary format.
-                valueChanged = this.IsValueInInterval(isCorrectFormat);
+                valueChanged = this.IsValueInInterval(newValue);
                 valueChanged &= FormatInfoValidator.ValidateValue(txtNewValue.Text, this.meterObjectFixedPointValue.Format, this.meterObjectFixedPointValue.FormatInfo);
             }
             catch
@@ -301,11 +301,11 @@ namespace Fenrinor.UI.DataControls.DataEditForms
 
             try
             {
-                double isCorrectFormat = double.Parse(txtNewSecondaryValue.Text.Replace(",", "."), new CultureInfo("en-GB"));
+                double newSecondaryValue = double.Parse(txtNewSecondaryValue.Text.Replace(",", "."), new CultureInfo("en-GB"));
                 if (!isTextChanging)
                 {
                     isTextChanging = true;
-                    this.EvaluateSecToPrim(meterObjectFixedPointValue, isCorrectFormat.ToString(CultureInfo.InvariantCulture));
+                    this.EvaluateSecToPrim(meterObjectFixedPointValue, newSecondaryValue.ToString(CultureInfo.InvariantCulture));
                     isTextChanging = false;
                 }
                 secondaryValueChanged = true;
