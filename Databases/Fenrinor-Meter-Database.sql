@@ -1,4 +1,4 @@
--- Fenrinor meter database: schema of the EF Core model in 012_SharedMeterDatabase and its seed rows.
+-- Fenrinor meter database: schema of the EF Core model in Shared/MeterDatabase and its seed rows.
 -- The build runs: sqlite3 Databases/Fenrinor-Meter-Database.sqlite < Databases/Fenrinor-Meter-Database.sql
 --
 -- Users (userPassword = UTEncrypt.Encrypt(password) of this build, run under Mono):
