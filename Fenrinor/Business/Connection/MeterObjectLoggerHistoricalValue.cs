@@ -313,7 +313,7 @@ namespace Fenrinor.Business.Connection
                     name = spot.ToString();
                 // Dots are replaced because the DataTable column lookup and binding treat "." as a
                 // separator.
-                name = name.Replace('.', char.Parse("·"));
+                name = name.Replace('.', '·');
                 dataColumn.ColumnName = name;
                 dataTable.Columns.Add(dataColumn);
             }

@@ -283,7 +283,7 @@ namespace Fenrinor.Business.Connection
                     }
                     // Dots are replaced with a middle dot before the name is used as a column
                     // name.
-                    name = name.Replace('.', char.Parse("·"));
+                    name = name.Replace('.', '·');
                     col.ColumnName = name;
                     dataTable.Columns.Add(col);
                 }

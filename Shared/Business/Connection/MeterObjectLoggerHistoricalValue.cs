@@ -360,7 +360,7 @@ namespace Shared.Business.Connection
 
                 foreach (DataColumn existingColumn in DataTable.Columns)
                 {
-                    if (existingColumn.ColumnName == columnName.Replace('.', char.Parse("·")))
+                    if (existingColumn.ColumnName == columnName.Replace('.', '·'))
                     {
                         // Duplicate names get i + 1 trailing spaces so they stay unique. Only
                         // names already added are checked.
@@ -378,7 +378,7 @@ namespace Shared.Business.Connection
                 }
                 // Dots are replaced with a middle dot, because DataTable column names containing
                 // "." clash with expression and binding syntax.
-                columnName = columnName.Replace('.', char.Parse("·"));
+                columnName = columnName.Replace('.', '·');
                 column.ColumnName = columnName;
 
                 DataTable.Columns.Add(column);

@@ -297,7 +297,7 @@ namespace Shared.Business.Connection
                 // name.
                 foreach (DataColumn temp in DataTable.Columns)
                 {
-                    if (temp.ColumnName == columnName.Replace('.', char.Parse("·")))
+                    if (temp.ColumnName == columnName.Replace('.', '·'))
                     {
                         for (var j = 0; j <= i; j++)
                         {
@@ -309,7 +309,7 @@ namespace Shared.Business.Connection
                 if (String.IsNullOrEmpty(columnName)) columnName = i.ToString(); //temporär felhantering
                 // Dots are replaced with "·" because a dot in a DataColumn name gets in the way of
                 // DataView expressions.
-                columnName = columnName.Replace('.', char.Parse("·")); //diskriminering av punkt
+                columnName = columnName.Replace('.', '·'); //diskriminering av punkt
                 dc.ColumnName = columnName;
                 DataTable.Columns.Add(dc);
             }

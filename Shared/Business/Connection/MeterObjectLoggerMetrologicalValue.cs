@@ -301,7 +301,7 @@ namespace Shared.Business.Connection
                     }
                     foreach (DataColumn temp in DataTable.Columns)
                     {
-                        if (temp.ColumnName == columnName.Replace('.', char.Parse("·"))) //Om kolumnnamn finns redan
+                        if (temp.ColumnName == columnName.Replace('.', '·')) //Om kolumnnamn finns redan
                         {
                             for (var j = 0; j <= i; j++) //count in number of chatacters
                             {
@@ -311,7 +311,7 @@ namespace Shared.Business.Connection
                     }
                     var dc = new DataColumn();
                     if (String.IsNullOrEmpty(columnName)) columnName = i.ToString(); //temporär felhantering
-                    columnName = columnName.Replace('.', char.Parse("·")); //diskriminering av punkt
+                    columnName = columnName.Replace('.', '·'); //diskriminering av punkt
                     dc.ColumnName = columnName;
                     DataTable.Columns.Add(dc);
                 }
