@@ -193,22 +193,22 @@ namespace Shared.Business.Connection
         /// </summary>
         private string FromFixedPointToStringUI()
         {
-            var test = value.ToString();
+            var text = value.ToString();
             var isNegative = false;
-            if (test.Contains("-"))
+            if (text.Contains("-"))
             {
-                test = test.Replace("-", null);
+                text = text.Replace("-", null);
                 isNegative = true;
             }
             // Padding to offset + 1 keeps at least one digit before the point: 5 with offset 2
             // becomes "005", then "0.05".
-            test = test.PadLeft(FormatInfo.FixedPointOffset + 1, '0');
-            test = test.Insert(test.Length - FormatInfo.FixedPointOffset, ".");
+            text = text.PadLeft(FormatInfo.FixedPointOffset + 1, '0');
+            text = text.Insert(text.Length - FormatInfo.FixedPointOffset, ".");
             if (isNegative)
             {
-                test = test.Insert(0, "-");
+                text = text.Insert(0, "-");
             }
-            return test;
+            return text;
         }
 
         /// <summary>
@@ -225,30 +225,30 @@ namespace Shared.Business.Connection
         {
             // The sign is removed first so that padding and insertion work on digits only, and it
             // is added back at the end.
-            var test = value.ToString();
+            var text = value.ToString();
             var isNegative = false;
-            if (test.Contains("-"))
+            if (text.Contains("-"))
             {
-                test = test.Replace("-", null);
+                text = text.Replace("-", null);
                 isNegative = true;
             }
             // Pads to the format's total digit count; e.g. 995 with length 6 becomes "000995".
-            if (FormatInfo.Length - test.Length > 0) //if length is too short
+            if (FormatInfo.Length - text.Length > 0) //if length is too short
             {
-                test = test.PadLeft(FormatInfo.Length, '0');
+                text = text.PadLeft(FormatInfo.Length, '0');
             }
             // A factor moves part of the format's decimals into the factor, so only
             // FixedPointOffset - decimalShift digits follow the point. With offset 3 and shift 1,
             // "000995" becomes "00099.5". If they are equal no point is written.
             if (decimalShift != FormatInfo.FixedPointOffset)//if offset differ
             {
-                test = test.Insert(test.Length - (FormatInfo.FixedPointOffset - decimalShift), ".");
+                text = text.Insert(text.Length - (FormatInfo.FixedPointOffset - decimalShift), ".");
             }
             if (isNegative)
             {
-                test = test.Insert(0, "-");
+                text = text.Insert(0, "-");
             }
-            return test;
+            return text;
         }
 
         /// <summary>
@@ -359,21 +359,21 @@ namespace Shared.Business.Connection
             }
             if (isValid)
             {
-                int sepositionFixedPointValue = 0;
+                int decimals = 0;
                 int findPosition = value.IndexOf(".", 0);
                 if (findPosition == -1)
                 {
-                    sepositionFixedPointValue = 0;
+                    decimals = 0;
                 }
                 else
                 {
-                    sepositionFixedPointValue = value.Length - findPosition - 1;
+                    decimals = value.Length - findPosition - 1;
                 }
                 // The decimals written plus the factor shift must equal the format offset; e.g.
                 // "00099.5" has 1 decimal, and with Factor 100 the total is 3, which matches
                 // offset 3.
-                sepositionFixedPointValue += decimalShift;
-                isValid = sepositionFixedPointValue == FormatInfo.FixedPointOffset;
+                decimals += decimalShift;
+                isValid = decimals == FormatInfo.FixedPointOffset;
             }
             return isValid;
         }
