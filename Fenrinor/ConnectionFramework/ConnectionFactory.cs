@@ -64,6 +64,7 @@ namespace Fenrinor.ConnectionFramework
 
                 // Add a level to the Stack and connect them.
                 Connection newFact = CreateConnection(lt, properties);
+                if (newFact == null) continue;
 
                 // New Layer is the optical 1107 layer and there is already a modem layer
                 if (lt == UTEnums.LayerType.OPTICAL1107 && bModem)
